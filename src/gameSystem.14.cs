@@ -220,8 +220,8 @@ public partial class gameSystem
 				{
 					step_y *= -1;
 				}
-				app.view_x += (float)step_x;
-				app.view_y += (float)step_y;
+				app.view_x += step_x;
+				app.view_y += step_y;
 			}
 			else if (app.move_wait_time[slot] > 0)
 			{
@@ -247,8 +247,8 @@ public partial class gameSystem
 				// A jump waypoint snaps the view there instead of scrolling.
 				if (app.move_jmp[slot][app.move_pos_idx[slot]] != 0)
 				{
-					app.view_x = (float)dest_x;
-					app.view_y = (float)dest_y;
+					app.view_x = dest_x;
+					app.view_y = dest_y;
 				}
 				app.view_spd = app.move_spd[slot][app.move_pos_idx[slot]];
 				app.move_wait_time[slot] = app.move_wait[slot][app.move_pos_idx[slot]];

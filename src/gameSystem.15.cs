@@ -131,7 +131,7 @@ public partial class gameSystem {
 				}
 
 				if ( app.map_mon_use_img[ a2 ] == 9999 ) {
-					image_ptn_set_name( app, "set", 14 + a2, (string)null, -1, a3, pal );
+					image_ptn_set_name( app, "set", 14 + a2, (short[])null, -1, a3, pal );
 					app.map_mon_use_img[ a2 ] = (short)( map_mon_png_tbl[ map_num ][ a ] | ( pal_no << 8 ) );
 				}
 				app.map_mon_put_dat[ a / 3 ][ 0 ] = (short)( 14 + a2 );
@@ -154,8 +154,8 @@ public partial class gameSystem {
 	/// KEY_DIR_SC_UP.
 	/// </summary>
 	void map_chr_img_set(GameLib app, int map_num) {
-		image_ptn_set_name_png( app, "set", 0, (string)null, -1, 2, KEY_ALL_WORK_IDX );
-		image_ptn_set_name_png( app, "set1", KEY_DIR_SC_UP, (string)null, -1, KEY_DIR_6, KEY_ALL_WORK_IDX );
+		image_ptn_set_name_png( app, "set", 0, (short[])null, -1, 2, KEY_ALL_WORK_IDX );
+		image_ptn_set_name_png( app, "set1", KEY_DIR_SC_UP, (short[])null, -1, KEY_DIR_6, KEY_ALL_WORK_IDX );
 		int a;
 		for ( a = 0; a < 6; a++ ) {
 			app.map_mon_put_dat[ a ][ 0 ] = 9999;
@@ -194,7 +194,7 @@ public partial class gameSystem {
 				}
 
 				if ( app.map_mon_use_img[ a2 ] == 9999 ) {
-					image_ptn_set_name( app, "set", 14 + a2, (string)null, -1, a3, pal );
+					image_ptn_set_name( app, "set", 14 + a2, (short[])null, -1, a3, pal );
 					app.map_mon_use_img[ a2 ] = (short)( map_mon_png_tbl[ map_num ][ a ] | ( pal_no << 8 ) );
 				}
 				app.map_mon_put_dat[ a / 3 ][ 0 ] = (short)( 14 + a2 );
@@ -218,7 +218,7 @@ public partial class gameSystem {
 		// scr_hensu[1157] holds the count, and the list starts at 1158. Items 0 to 299 enter only
 		// if held and their table flags meet mask 0xb0. The 44 entries from 600 get ids 300 to
 		// 343.
-		app.scr_hensu[1157] = ( index = 0 );
+		app.scr_hensu[1157] = (short)( index = 0 );
 		for ( a = 0; a < 300; a++ ) {
 			if ( app.scr_flg[660 + a] != 0 && (item_dat_tbl[a][0] &  0xb0) != 0 ) {
 				app.scr_hensu[1158 + index] = (short)a;

@@ -19,7 +19,7 @@ public partial class gameSystem {
 		else {
 			data_idx = dataidx_base[1] + (save_no - 3 - 1);
 		}
-		app.startGameTime = gameSystem.currentTimeMillis();
+		app.startGameTime = currentTimeMillis();
 		// The millisecond count is kept whole in four 16-bit pieces, 280 low to 283 high. It is
 		// then reduced to hours at 284 and leftover seconds at 285: 7,384,000 ms is 7384 s, stored
 		// as 2 and 184. 285 stays under 3600, so it fits in a short.
@@ -224,8 +224,8 @@ public partial class gameSystem {
 		if (app.key_pad_chg_draw != 0 && (app.joyTrg & 34359738368L) != 0L && app.pad_chg_wait == 0 && app.ply_next_pos_x == -1 && app.ply_next_pos_y == -1) {
 			this.snd_req_sub(app, 22, 1);
 			this.ply_next_pos_init(app);
-			this.GSYS.route_ctrl_init(1);
-			this.zoom_tx = (this.zoom_ty = -1);
+			GSYS.route_ctrl_init(1);
+			zoom_tx = (zoom_ty = -1);
 			// Values 0 and 1 of sys_save[28] switch to sys_save[42] + 2; any other value is
 			// replaced by sys_save[62].
 			if (app.sys_save[28] <= 1) {

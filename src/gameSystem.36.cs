@@ -7,23 +7,14 @@ using UnityEditor;
 
 public partial class gameSystem {
 	public const int KEY_DIR_SC_UP = 0x000c;
-	public const int KEY_DIR_SC_DN = 0x000d;
-	public const int KEY_DIR_1 = 15;
-	public const int KEY_DIR_2 = 16;
 	public const int KEY_DIR_16 = 30;
-	public const int KEY_DIR_18 = 32;
 	public const int KEY_DIR_19 = (KEY_DIR_18 + 1);
 	public const int KEY_DIR_20 = (KEY_DIR_18 + 2);
 	public const int KEY_DIR_22 = (KEY_DIR_18 + 4);
 	public const int KEY_DIR_23 = (KEY_DIR_18 + 5);
-	public const int KEY_DIR_26 = (KEY_DIR_18 + 8);
-	public const int KEY_DIR_27 = (KEY_DIR_18 + 9);
 	public const int KEY_DIR_ANA_ALL = 50;
-	public const int KEY_DIR_MAX = 0x0038;	// 56
 	public const int SYS_KEY_BUTTON_ON = 0x00000100;	// b:(1<<8)
 
-
-	SHARED_DATA shared_data;
 
 	short[][] chr_ptn_tbl;
 	short[][] chr_ptn_idx_tbl;

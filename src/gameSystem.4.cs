@@ -174,7 +174,7 @@ public partial class gameSystem {
 			}
 			else if (app.dialogFlg == 2)
 			{
-				this.fillRectRGB(0, 0, 960, 544, 2130706432, false, true);
+				this.fillRectRGB(0, 0, 960, 544, 2130706432, 0, 1);
 				this.window_draw(app, 8, 205, 944, 230, 8, 5, 100);
 				this.draw_ptn(app, 281, 860, 355 + app.diaTim / 4 % 5);
 				drawX = 480;
@@ -187,7 +187,7 @@ public partial class gameSystem {
 			}
 			else if (app.dialogFlg == 3)
 			{
-				this.fillRectRGB(0, 0, 960, 464, 2130706432, false, true);
+				this.fillRectRGB(0, 0, 960, 464, 2130706432, 0, 1);
 				this.window_draw(app, 8, 205, 944, 230, 8, 5, 100);
 				this.draw_ptn(app, 281, 860, 355 + app.diaTim / 4 % 5);
 				drawX = 480;
@@ -200,7 +200,7 @@ public partial class gameSystem {
 			}
 			else
 			{
-				this.fillRectRGB(0, 0, 960, 640, 2130706432, false, true);
+				this.fillRectRGB(0, 0, 960, 640, 2130706432, 0, 1);
 				this.window_draw(app, 8, 205, 944, 230, 8, 5, 100);
 				this.draw_ptn(app, 281, 860, 355 + app.diaTim / 4 % 5);
 				drawX = 480;

@@ -345,7 +345,7 @@ public partial class gameSystem
 			shared_data.sys_2d_ofs_y = 0;
 			int width = this.get_str_width(text) + gameSystem.KEY_DIR_18;
 			int height = gameSystem.KEY_DIR_26;
-			int px = (gameSystem.screen_width - width) / 2;
+			int px = (screen_width - width) / 2;
 			int py = gameSystem.cock_draw_alpha - 100;
 			// Records the bottom edge of the label for code that lays things out below it.
 			gameSystem.map_name_pos_y = py + height;
@@ -532,7 +532,7 @@ public partial class gameSystem
 		{
 			for (int j = 0; j < gameSystem.map_png_name_tbl[i].Length; j++)
 			{
-				if (gameSystem.map_atr_file_table[(int)app.scr_hensu[299]][1] == (int)gameSystem.map_png_name_tbl[i][j])
+				if (gameSystem.map_atr_file_table[(int)app.scr_hensu[299]][1] == gameSystem.map_png_name_tbl[i][j])
 				{
 					result = i;
 					// Setting i to the length ends the outer loop as well.
@@ -826,7 +826,7 @@ public partial class gameSystem
 		}
 		gameSystem.delegate_idx = 0;
 		gameSystem.menu_ret_snd_cancel_flg = 0;
-		gameSystem.menu_ret_cancel_flg = 0;
+		menu_ret_cancel_flg = 0;
 		gameSystem.menu_ret_req_flg = 0;
 	}
 
@@ -841,7 +841,7 @@ public partial class gameSystem
 		}
 		gameSystem.delegate_idx = 0;
 		gameSystem.menu_ret_snd_cancel_flg = 0;
-		gameSystem.menu_ret_cancel_flg = 0;
+		menu_ret_cancel_flg = 0;
 		gameSystem.menu_ret_req_flg = 0;
 	}
 
@@ -1084,26 +1084,26 @@ public partial class gameSystem
 		}
 		if (tere != 0)
 		{
-			face1 = ptn + gameSystem.face_ptn_ofs_tbl[gameSystem.KEY_DIR_16 + faceTbl[hyoujyou, 0]];
+			face1 = ptn + face_ptn_ofs_tbl[gameSystem.KEY_DIR_16 + faceTbl[hyoujyou, 0]];
 		}
 		else if (faceTbl[hyoujyou, 0] > 0)
 		{
-			face1 = ptn + gameSystem.face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
+			face1 = ptn + face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
 		}
 		if (faceTbl[hyoujyou, 1] > 0)
 		{
-			face2 = ptn + gameSystem.face_ptn_ofs_tbl[gameSystem.KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
+			face2 = ptn + face_ptn_ofs_tbl[gameSystem.KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
 		}
 		if (face1 >= 0)
 		{
-			int drawX = x + gameSystem.face_pos_tbl[chr][0];
-			int drawY = y + gameSystem.face_pos_tbl[chr][1];
+			int drawX = x + face_pos_tbl[chr][0];
+			int drawY = y + face_pos_tbl[chr][1];
 			this.draw_ptn_sub2(app, face1, drawX, drawY, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
 		}
 		if (face2 >= 0)
 		{
-			int drawX = x + gameSystem.face_pos_tbl[chr][2];
-			int drawY = y + gameSystem.face_pos_tbl[chr][3];
+			int drawX = x + face_pos_tbl[chr][2];
+			int drawY = y + face_pos_tbl[chr][3];
 			this.draw_ptn_sub2(app, face2, drawX, drawY, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
 		}
 	}

@@ -96,7 +96,7 @@ public partial class gameSystem {
 					// Ids from 150 up use two parallel arrays, offset by id - 150: one at 514 for
 					// the icon and one at 1694 for scr_no. Lower ids use one packed entry at 1700
 					// + id instead.
-					item_icon = get_item_icon( app.scr_hensu[ 514 + ( app.have_item_list[ app.itemIdx ] - 150 ) ] );
+					item_icon = (short)get_item_icon( app.scr_hensu[ 514 + ( app.have_item_list[ app.itemIdx ] - 150 ) ] );
 					scr_no = (short)(app.scr_hensu[ 1694 + ( app.have_item_list[ app.itemIdx ] - 150 ) ]);
 				}else{
 					// The low and high bytes of this entry are read in order. The low byte plus 60
@@ -105,7 +105,7 @@ public partial class gameSystem {
 					scr_no = (short)(app.scr_hensu[ 1700 + app.have_item_list[ app.itemIdx ] ] & 0xff);
 					item_icon = (short)(scr_no + 60);
 					scr_no = (short)((app.scr_hensu[ 1700 + app.have_item_list[ app.itemIdx ] ] >> 8) & 0xff);
-					item_icon = get_item_icon( item_icon );
+					item_icon = (short)get_item_icon( item_icon );
 				}
 				draw_ptn_sub2( app, item_icon, 27, 66, 60, 60, 0, 100, 100, 0, 0, 0, 0, 0, 0 );
 

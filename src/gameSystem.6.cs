@@ -502,7 +502,7 @@ public partial class gameSystem
         {
             app.gchr_add_pru_cnt[(num)] = app.gchr_rot_add[(num)] = app.gchr_rot_add_frame[(num)] = (sbyte)0;
         }
-        app.gchr_talk_flg[(num)] = (short)-1;
+        app.gchr_talk_flg[(num)] = (sbyte)-1;
         app.gchr_ang_idx[(num)] = (sbyte)0;
         app.gchr_blend_add_cnt[(num)] = 0;
         if(num == app.plyIdx)

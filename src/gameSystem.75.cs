@@ -636,13 +636,13 @@ public partial class gameSystem
 					}
 					if ((int)gameSystem.ran_efe_draw_tbl[row][3] == 1)
 					{
-						app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_efe_draw_tbl[row][1], (float)app.efe_pos[0], (float)app.efe_pos[1], (float)app.efe_pos[2], tag + 1, wait - (int)gameSystem.ran_efe_draw_tbl[row][2], size, this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
+						app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_efe_draw_tbl[row][1], (int)app.efe_pos[0], (int)app.efe_pos[1], (int)app.efe_pos[2], tag + 1, wait - (int)gameSystem.ran_efe_draw_tbl[row][2], size, this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
 					}
 					else
 					{
 						// When column 3 is not 1 the wait is converted to a negative value, (wait
 						// - ofs)*100/16. For example, wait 20 with offset 4 gives -100.
-						app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_efe_draw_tbl[row][1], (float)app.efe_pos[0], (float)app.efe_pos[1], (float)app.efe_pos[2], tag + 1, (wait - (int)gameSystem.ran_efe_draw_tbl[row][2]) * 100 / 16 * -1, size, this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
+						app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_efe_draw_tbl[row][1], (int)app.efe_pos[0], (int)app.efe_pos[1], (int)app.efe_pos[2], tag + 1, (wait - (int)gameSystem.ran_efe_draw_tbl[row][2]) * 100 / 16 * -1, size, this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
 					}
 					break;
 				}
@@ -659,11 +659,11 @@ public partial class gameSystem
 					{
 						if ((int)gameSystem.ran_end_efe_draw_tbl[row][3] == 1)
 						{
-							app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_end_efe_draw_tbl[row][1], (float)app.efe_pos[0], (float)app.efe_pos[1], (float)app.efe_pos[2], tag + 1, wait + (int)gameSystem.ran_end_efe_draw_tbl[row][2], this.btl_efe_size_get(app, tag), this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
+							app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_end_efe_draw_tbl[row][1], (int)app.efe_pos[0], (int)app.efe_pos[1], (int)app.efe_pos[2], tag + 1, wait + (int)gameSystem.ran_end_efe_draw_tbl[row][2], this.btl_efe_size_get(app, tag), this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
 						}
 						else
 						{
-							app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_end_efe_draw_tbl[row][1], (float)app.efe_pos[0], (float)app.efe_pos[1], (float)app.efe_pos[2], tag + 1, (wait + (int)gameSystem.ran_end_efe_draw_tbl[row][2]) * 100 / 16 * -1, this.btl_efe_size_get(app, tag), this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
+							app.battle_efe_idx = (short)this.effect_request((int)gameSystem.ran_end_efe_draw_tbl[row][1], (int)app.efe_pos[0], (int)app.efe_pos[1], (int)app.efe_pos[2], tag + 1, (wait + (int)gameSystem.ran_end_efe_draw_tbl[row][2]) * 100 / 16 * -1, this.btl_efe_size_get(app, tag), this.tag_pos_vec_get(app, actorIdx), this.tag_pos_vec_get(app, tag));
 						}
 						break;
 					}
@@ -1108,7 +1108,7 @@ public partial class gameSystem
 	{
 		int result = 0;
 		// Skills 16..73, and command 2 with skill type 27 or 135, are never reflected.
-		if (app.btl_com_dat == 2 && ((int)gameSystem.skill_data_tbl[(int)app.skillIdxSta][8] == 27 || (int)gameSystem.skill_data_tbl[(int)app.skillIdxSta][8] == 135) || ((int)app.skillIdxSta >= 16 && (int)app.skillIdxSta < 74))
+		if (app.btl_com_dat == 2 && ((int)skill_data_tbl[(int)app.skillIdxSta][8] == 27 || (int)skill_data_tbl[(int)app.skillIdxSta][8] == 135) || ((int)app.skillIdxSta >= 16 && (int)app.skillIdxSta < 74))
 		{
 			return result;
 		}

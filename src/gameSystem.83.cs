@@ -3,7 +3,6 @@ using System.IO;
 
 using UnityEngine;
 
-using Glb = GlobalDefine;
 
 public partial class gameSystem
 {

@@ -35,7 +35,7 @@ public partial class gameSystem {
 		gctrl_chara_worp( app, app.plyIdx, chipx, chipy, muki ) ;
 		// Runs after the move so it starts from the new position.
 		ply_next_pos_init( app ) ;
-		app.scr_flg[KEY_DIR_14] = (short)KEY_DIR_2 ;
+		app.scr_flg[KEY_DIR_14] = (sbyte)KEY_DIR_2 ;
 	} //chara_worp()
 
 	//ワープパラメータ設定

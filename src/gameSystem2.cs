@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-public partial class gameSystem : object
+public partial class gameSystem
 {
 	void draw_chr_alpha(gameSystem.GameLib app, int idx, int x, int y, short pat, int alpha, int rgb_alpha, int kage, int kage_ofy) {
 		int wy, wd, dx, dy;

@@ -267,7 +267,7 @@ public partial class gameSystem {
 				spd = 60 / cel_move_cnt;
 				gctrl_gchr_move(app, num, backMuki, (short)spd, 1, spd, moveScale);
 				if (num == app.plyIdx) {
-					hitIdx = talk_chk(app, num, (int)app.gchr_x[num], (int)app.gchr_y[num], (int)app.gchr_muki[num], 3);
+					hitIdx = talk_chk(app, num, (short)app.gchr_x[num], (short)app.gchr_y[num], (sbyte)app.gchr_muki[num], 3);
 					if (app.atrWlk[3] > 0 && hitIdx >= 0 && hitIdx <= app.atrWlk[3]) {
 						ply_act_init(app, num, 11);
 					}
@@ -663,7 +663,7 @@ public partial class gameSystem {
 		hit = land_hit_chk(app, app.plyIdx, posX, posY);
 		app.scr_flg[KEY_DIR_23] = shipFlg;
 		// Landing needs walkable ground with no character in the way and nothing to talk to there.
-		if (hit != 0 && chr_hit_chk2(app, app.plyIdx, (int)posX, (int)posY) == -1 && talk_chk(app, app.plyIdx, (int)posX, (int)posY, (int)app.gchr_move_muki[app.plyIdx], 0) == -1) {
+		if (hit != 0 && chr_hit_chk2(app, app.plyIdx, (int)posX, (int)posY) == -1 && talk_chk(app, app.plyIdx, (short)posX, (short)posY, (sbyte)app.gchr_move_muki[app.plyIdx], 0) == -1) {
 			mapX = posX / 60;
 			mapY = posY / 60;
 			hit = app.map_data_put[mapX][mapY] & 65535;
@@ -759,7 +759,7 @@ public partial class gameSystem {
 	}
 	private void airship_ori_pos_hosei(GameLib app)
 	{
-		int shipIdx = talk_chk(app, app.plyIdx, (int)app.gchr_x[app.plyIdx], (int)app.gchr_y[app.plyIdx], (int)app.gchr_move_muki[app.plyIdx], 256);
+		int shipIdx = talk_chk(app, app.plyIdx, (short)app.gchr_x[app.plyIdx], (short)app.gchr_y[app.plyIdx], (sbyte)app.gchr_move_muki[app.plyIdx], 256);
 		if (shipIdx > 0) {
 			// Centre the player horizontally on the ship and place them one cell below its top.
 			app.air_ship_obj_x = (short)(app.gchr_x[shipIdx] + (app.gchr_atr_size_x[shipIdx] - app.gchr_atr_size_x[app.plyIdx]) / 2);

@@ -460,7 +460,7 @@ public partial class gameSystem
 				{
 					this.worp_chr_clr(app);
 					GSYS.route_ctrl_init(1);
-					this.zoom_ty = (this.zoom_tx = -1);
+					zoom_ty = (zoom_tx = -1);
 					if (app.gchr_hp[app.plyIdx] == 0)
 					{
 						break;
@@ -670,7 +670,7 @@ public partial class gameSystem
 							{
 								app.scr_flg[2] = 2;
 							}
-							if (this.japan)
+							if (japan)
 							{
 								app.code_put_work_str[0] = string.Format("{0} GOLD", itemCount);
 							}
@@ -704,7 +704,7 @@ public partial class gameSystem
 							}
 							itemIdx = this.item_base_tbl[itemType] + itemNo;
 							app.item_col_idx2 = this.item_icon_ptn_get(app, itemIdx);
-							app.item_col_idx = this.col_idx_tbl[optionCnt];
+							app.item_col_idx = col_idx_tbl[optionCnt];
 							this.item_chk(app, itemIdx, 2);
 							app.code_put_work_str[0] = this.get_wep_name_code(app, itemIdx, app.tbox_wep_param[1], optionCnt, 1);
 							app.code_put_work[0] = itemCount;
@@ -715,13 +715,13 @@ public partial class gameSystem
 							app.item_col_idx2 = this.item_icon_ptn_get(app, itemIdx);
 							app.item_col_idx = 10 + itemType;
 							this.item_chk(app, itemIdx, 2);
-							if (this.japan)
+							if (japan)
 							{
-								app.code_put_work_str[0] = this.item_nam_tbl[itemIdx];
+								app.code_put_work_str[0] = item_nam_tbl[itemIdx];
 							}
 							else
 							{
-								app.code_put_work_str[0] = this.e_item_nam_tbl[itemIdx];
+								app.code_put_work_str[0] = e_item_nam_tbl[itemIdx];
 							}
 							app.code_put_work[0] = itemCount;
 						}
@@ -1172,7 +1172,7 @@ public partial class gameSystem
 											int nameIdx = int.Parse(text.Substring(2, 1));
 											string s = text.Substring(3, 1);
 											int nameLen;
-											if (this.japan)
+											if (japan)
 											{
 												if (s == "A")
 												{
@@ -1210,7 +1210,7 @@ public partial class gameSystem
 													text = app.btl_total_dam.ToString();
 												}
 											}
-											else if (this.japan)
+											else if (japan)
 											{
 												// The arena group index is hensu[KEY_DIR_4]*12 +
 												// hensu[KEY_DIR_5]*4 + hensu[KEY_DIR_SHARP]. For

@@ -1,0 +1,4 @@
+public partial class gameSystem
+{
+	public delegate void Delegate(GameLib app);
+}
