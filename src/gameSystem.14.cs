@@ -239,8 +239,8 @@ public partial class gameSystem
 				// for 200 are used as given.
 				if (target == 201)
 				{
-					dest_x = scroll_base_x_get(app, dest_x, 60);
-					dest_y = scroll_base_y_get(app, dest_y, 60);
+					dest_x = gctrl_scroll_base_x_get(app, dest_x, 60);
+					dest_y = gctrl_scroll_base_y_get(app, dest_y, 60);
 				}
 				app.view_object_x = dest_x;
 				app.view_object_y = dest_y;

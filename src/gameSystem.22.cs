@@ -997,8 +997,8 @@ public partial class gameSystem {
                                 }
                                 if (app.scr_hensu[291 + view] != (short)app.msg_num[0]) {
                                     mm = app.msg_num[0];
-                                    map_stop_set(app, app.gchr_x[mm], app.gchr_y[mm]);
-                                    scroll_base_pos_get(app, app.gchr_x[mm], app.gchr_y[mm]);
+                                    gctrl_map_stop_set(app, app.gchr_x[mm], app.gchr_y[mm]);
+                                    gctrl_scroll_base_pos_get(app, app.gchr_x[mm], app.gchr_y[mm]);
                                     app.v2_scr_x[view] = app.scr_x;
                                     app.v2_scr_y[view] = app.scr_y;
                                     app.v2_mini_scr_x[view] = app.mini_scr_x;

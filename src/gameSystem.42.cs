@@ -694,7 +694,7 @@ public partial class gameSystem {
 		return false;
 	}
 
-	private bool map_over_chk(GameLib app,int num,int x,int y) {
+	internal bool map_over_chk(GameLib app,int num,int x,int y) {
 		int i,sx,sy,ex,ey;
 
 		sy = sx = 0;

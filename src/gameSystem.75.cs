@@ -1135,7 +1135,7 @@ public partial class gameSystem
 			position.y -= app.kp_add_fuyuu_ofs_y[idx];
 			position.y += floatOfs;
 			GSYS.cobj_data_obj[8 + idx - app.btl_ply_max].transform.position = position;
-			GSYS.cobj_data_obj[30 + idx - app.btl_ply_max].transform.localPosition = new UnityEngine.Vector3(0f, -0.1f - floatOfs, 0f);
+			GSYS.cobj_data_obj[KEY_DIR_30 + idx - app.btl_ply_max].transform.localPosition = new UnityEngine.Vector3(0f, -0.1f - floatOfs, 0f);
 			app.kp_add_fuyuu_ofs_y[idx] = floatOfs;
 		}
 		// In areas 193, 181 and 219 only the first enemy is drawn.

@@ -6,14 +6,47 @@ using UnityEngine;
 public partial class gameSystem {
 	string[] achievement_id_tbl = new string[1];
 	int[][] analytics_item_send_idx_tbl = new int[1][];
-	string analytics_privacy_url = "";
-	string[] analytics_qes_msg_str = new string[1];
-	string[] analytics_qes_str = new string[1];
-	string[][] analytics_send_str = new string[1][];
+	string analytics_privacy_url = "https://www.example.com/privacy/";
+	string[] analytics_qes_msg_str = new string[] {"ゲーム改善へのご協力のお願い", "匿名のプレイ情報を送ってもよろしいですか？", "個人情報は送りません。", "ご協力ありがとうございます。", "プライバシーポリシー："};
+	string[] analytics_qes_str = new string[] {"送らない", "送る"};
+	string[][] analytics_send_str = new string[][] {
+		new string[] {"game", "event00", ""}, new string[] {"game", "event01", ""}, new string[] {"game", "event02", ""},
+		new string[] {"game", "event03", ""}, new string[] {"game", "event04", ""}, new string[] {"game", "event05", ""},
+		new string[] {"game", "event06", ""}, new string[] {"game", "event07", ""}, new string[] {"game", "event08", ""},
+		new string[] {"game", "event09", ""}, new string[] {"game", "event10", ""}, new string[] {"game", "event11", ""},
+		new string[] {"game", "event12", ""}, new string[] {"game", "event13", ""}, new string[] {"game", "event14", ""},
+		new string[] {"game", "event15", ""}, new string[] {"game", "event16", ""}, new string[] {"game", "event17", ""},
+		new string[] {"game", "event18", ""}, new string[] {"game", "event19", ""}, new string[] {"game", "event20", ""},
+		new string[] {"game", "event21", ""}, new string[] {"game", "event22", ""}, new string[] {"game", "event23", ""},
+		new string[] {"game", "event24", ""}, new string[] {"game", "event25", ""}, new string[] {"game", "event26", ""},
+		new string[] {"game", "event27", ""}, new string[] {"game", "event28", ""}, new string[] {"game", "event29", ""},
+		new string[] {"game", "event30", ""}, new string[] {"game", "event31", ""}, new string[] {"game", "event32", ""},
+		new string[] {"game", "event33", ""}, new string[] {"game", "event34", ""}, new string[] {"game", "event35", ""},
+		new string[] {"game", "event36", ""}, new string[] {"game", "event37", ""}, new string[] {"game", "event38", ""},
+		new string[] {"game", "event39", ""}, new string[] {"game", "event40", ""}, new string[] {"game", "event41", ""},
+		new string[] {"game", "event42", ""}, new string[] {"game", "event43", ""}, new string[] {"game", "event44", ""},
+		new string[] {"game", "event45", ""}, new string[] {"game", "event46", ""}, new string[] {"game", "event47", ""},
+		new string[] {"game", "event48", ""}, new string[] {"game", "event49", ""}, new string[] {"game", "event50", ""},
+		new string[] {"game", "event51", ""}, new string[] {"game", "event52", ""}, new string[] {"game", "event53", ""},
+		new string[] {"game", "event54", ""}, new string[] {"game", "event55", ""}, new string[] {"game", "event56", ""},
+		new string[] {"game", "event57", ""}, new string[] {"game", "event58", ""}, new string[] {"game", "event59", ""},
+		new string[] {"game", "event60", ""}, new string[] {"game", "event61", ""}, new string[] {"game", "event62", "{0}"},
+		new string[] {"game", "event63", ""}, new string[] {"game", "event64", ""}, new string[] {"game", "event65", ""},
+		new string[] {"game", "event66", ""}, new string[] {"game", "event67", ""}, new string[] {"game", "event68", ""},
+		new string[] {"game", "event69", ""}, new string[] {"game", "event70", ""}, new string[] {"game", "event71", ""},
+		new string[] {"game", "event72", ""}, new string[] {"game", "event73", ""}, new string[] {"game", "event74", ""},
+		new string[] {"game", "event75", ""}, new string[] {"game", "event76", ""}, new string[] {"game", "event77", ""},
+		new string[] {"game", "event78", ""}, new string[] {"game", "event79", ""}, new string[] {"game", "event80", ""},
+		new string[] {"game", "event81", ""}, new string[] {"game", "event82", ""}, new string[] {"game", "event83", ""},
+		new string[] {"game", "event84", ""}, new string[] {"game", "event85", ""}, new string[] {"game", "event86", ""},
+		new string[] {"game", "event87", ""}, new string[] {"game", "event88", ""}, new string[] {"game", "event89", ""},
+		new string[] {"game", "event90", ""}, new string[] {"game", "event91", ""}, new string[] {"game", "event92", ""},
+		new string[] {"game", "event93", ""},
+	};
 	int[][] anime_link_tbl2 = new int[1][];
 	string[] ask_str2 = new string[2];
-	int[] bind_tbl = new int[1];
-	int[] blend_tbl = new int[1];
+	string[] bind_tbl = new string[] {"", "Bind \"TexCoord\", texcoord"};
+	string[] blend_tbl = new string[] {"Blend SrcAlpha OneMinusSrcAlpha", "Blend SrcAlpha One"};
 	int[] boss_voi_tbl_idx = new int[1];
 	float[][] btl_chr_amb_light_col_tbl = new float[1][];
 	short[] bup00_ptn = new short[1];
@@ -31,53 +64,109 @@ public partial class gameSystem {
 	int[] cobj_ani_st = new int[1];
 	int[] cobj_ani_stop = new int[1];
 	int[] cobj_ani_tim = new int[1];
-	int[] combine_tbl = new int[1];
-	int[] cull_tbl = new int[1];
-	string[][] data_in_bundle_tbl = new string[1][];
-	int[] download_file_ext_tbl = new int[1];
-	string e_analytics_privacy_url = "";
-	string[] e_analytics_qes_msg_str = new string[1];
-	string[] e_analytics_qes_str = new string[1];
+	string[] combine_tbl = new string[] {"Combine texture * primary", "Combine primary, texture * primary"};
+	string[] cull_tbl = new string[] {"Cull Back", "Cull Off"};
+	string[][] data_in_bundle_tbl = new string[][] {
+		new string[] {"set_000", "set_003", "set_007", "set_008", "set_010"},
+	};
+	string[] download_file_ext_tbl = new string[] {"bin", "bin"};
+	string e_analytics_privacy_url = "https://www.example.com/privacy/";
+	string[] e_analytics_qes_msg_str = new string[] {"Help us make the game better", "May we send anonymous play data?", "No personal data is sent.", "Thank you for your help.", "Privacy policy:"};
+	string[] e_analytics_qes_str = new string[] {"Don't send", "Send"};
 	string[] e_ask_str2 = new string[2];
 	string[][] e_notify_achievement_tbl = new string[1][];
-	static string[][] e_opt_dat_str = new string[1][];
-	static string[] e_quest_name_tbl = new string[1];
-	string[] e_res_down_str = new string[1];
-	string[] e_res_redown_str = new string[2];
-	string[] e_shokai_msg_str = new string[1];
-	string[] e_texture_tbl = new string[1];
-	sbyte[] game_center_save_back = new sbyte[1];
-	sbyte[] game_center_save_back_trans = new sbyte[1];
-	int[][] get_res_mode_tbl = new int[1][];
+	static string[][] e_opt_dat_str = new string[][] {
+		new string[] {"-"}, new string[] {"-"}, new string[] {"-"}, new string[] {"Reset"},
+		new string[] {"Normal", "Fast"}, new string[] {"Off", "On"}, new string[] {"Don't send", "Send"},
+		new string[] {"Easy", "Normal", "Hard", "Expert"},
+	};
+	static string[] e_quest_name_tbl = new string[] {
+		"Chapter 1", "Chapter 2", "Chapter 3", "Chapter 4", "Chapter 5", "Chapter 6", "Chapter 7", "Chapter 8",
+		"Chapter 9", "Chapter 10", "Chapter 11", "Chapter 12", "Chapter 13", "Chapter 14", "Chapter 15", "Chapter 16",
+		"Chapter 17", "Chapter 18", "Chapter 19", "Chapter 20", "Chapter 21", "Chapter 22", "Chapter 23", "Chapter 24",
+		"Chapter 25", "Chapter 26", "Chapter 27", "Chapter 28", "Chapter 29", "Chapter 30", "Chapter 31", "Chapter 32",
+		"Chapter 33", "Chapter 34", "Chapter 35", "Chapter 36", "Chapter 37", "Chapter 38", "Chapter 39", "Chapter 40",
+		"Chapter 41", "Chapter 42", "Chapter 43", "Chapter 44", "Chapter 45", "Chapter 46", "Chapter 47", "Chapter 48",
+		"Chapter 49", "Chapter 50", "Chapter 51", "Chapter 52", "Chapter 53", "Chapter 54", "Chapter 55", "Chapter 56",
+		"Chapter 57", "Chapter 58", "Chapter 59", "Chapter 60", "Chapter 61", "Chapter 62", "Chapter 63", "Chapter 64",
+		"Chapter 65", "Chapter 66", "Chapter 67", "Chapter 68", "Chapter 69", "Chapter 70", "Chapter 71", "Chapter 72",
+		"Chapter 73", "Chapter 74", "Chapter 75", "Chapter 76", "Chapter 77", "Chapter 78", "Chapter 79", "Chapter 80",
+		"Chapter 81", "Chapter 82", "Chapter 83", "Chapter 84", "Chapter 85", "Chapter 86", "Chapter 87", "Chapter 88",
+		"Chapter 89", "Chapter 90", "Chapter 91", "Chapter 92", "Chapter 93", "Chapter 94", "Chapter 95", "Chapter 96",
+		"Chapter 97", "Chapter 98", "Chapter 99", "Chapter 100", "Chapter 101", "Chapter 102", "Chapter 103", "Chapter 104",
+		"Chapter 105", "Chapter 106", "Chapter 107", "Chapter 108", "Chapter 109", "Chapter 110", "Chapter 111", "Chapter 112",
+		"Chapter 113", "Request 1", "Request 2", "Request 3", "Request 4", "Request 5", "Request 6", "Request 7",
+	};
+	string[] e_res_down_str = new string[] {"Save to external storage", "Save to device memory", "Cancel"};
+	string[] e_res_redown_str = new string[] {"Download", "Cancel"};
+	string[] e_shokai_msg_str = new string[] {"Notice", "Please read this before you play.", "On the first start, game data is downloaded.", "Please use a stable connection.", "Tap the screen to go on."};
+	string[] e_texture_tbl = new string[] {"sys_tex_00", "sys_tex_01", "sys_tex_02", "sys_tex_03", "sys_tex_04", "sys_tex_05", "sys_tex_06", "sys_tex_07", "sys_tex_08", "sys_tex_09", "sys_tex_10", "sys_tex_11", "sys_tex_12", "sys_tex_13", "sys_tex_14"};
+	sbyte[] game_center_save_back = new sbyte[8];
+	sbyte[] game_center_save_back_trans = new sbyte[8];
+	int[][] get_res_mode_tbl = new int[][] {
+		new int[] {1, 2, 3, 7, 9, 4},
+		new int[] {1, 2, 8, 7, 9, 4},
+	};
 	string[][] help = new string[1][];
 	static short[][] ini_ply_data = new short[8][];
 	static short[][] ini_zoku_data = new short[8][];
-	short[] kumo03_ptn = new short[1];
-	int[] lighting_tbl = new int[1];
-	int[] logo_cnt_tim = new int[1];
-	int[] logo_pha_chg = new int[1];
+	short[] kumo03_ptn = new short[] {0, 0, 256, 128};
+	string[] lighting_tbl = new string[] {"Lighting Off", "Lighting On"};
+	int[] logo_cnt_tim = new int[] {60};
+	int[] logo_pha_chg = new int[] {5};
 	int[][] mov_efe_tbl = new int[1][];
 	string[][] notify_achievement_tbl = new string[1][];
 	string now_ply_motion_name2 = "";
 	string ns_msg_null = "";
-	int[] num_keta_tbl = new int[1];
-	string nums = "";
+	int[] num_keta_tbl = new int[] {0, 10, 100, 1000, 10000, 100000, 1000000, 10000000, 100000000, 1000000000};
+	string nums = "00000000";
 	int[][][] nuru_chk_tbl_base = new int[1][][];
-	int[][] opt_chg_chk_tbl = new int[1][];
-	static int[] opt_dat_idx = new int[8];
-	static string[][] opt_dat_str = new string[1][];
-	int[] point_add_num = new int[1];
+	int[][] opt_chg_chk_tbl = new int[][] {
+		new int[] {6, 3, 0, 61},
+		new int[] {-1, -1, -1, -1},
+	};
+	static int[] opt_dat_idx = new int[] {0, 1, 2, 3, 4, 5, 6, 7};
+	static string[][] opt_dat_str = new string[][] {
+		new string[] {"－"}, new string[] {"－"}, new string[] {"－"}, new string[] {"初期化"},
+		new string[] {"ふつう", "速い"}, new string[] {"オフ", "オン"}, new string[] {"送らない", "送る"},
+		new string[] {"ＥＡＳＹ", "ＮＯＲＭＡＬ", "ＨＡＲＤ", "ＨＥＬＬ"},
+	};
+	int[] point_add_num = new int[] {100};
 	string[][] prologue2_str = new string[1][];
-	int[] properties_tbl = new int[1];
-	static string[] quest_name_tbl = new string[1];
-	string[] res_del_str = new string[1];
-	string[] res_down_str = new string[1];
-	string[] res_redown_str = new string[2];
-	string[] shokai_msg_str = new string[1];
-	int[] sin90_tbl = new int[181];
-	int[] sub_download_file_tbl = new int[1];
-	string[] texture_tbl = new string[1];
-	short[] title_new_ptn = new short[1];
+	string[] properties_tbl = new string[] {"_Color (\"Color\", Color) = (1,1,1,1)"};
+	static string[] quest_name_tbl = new string[] {
+		"第１話", "第２話", "第３話", "第４話", "第５話", "第６話", "第７話", "第８話",
+		"第９話", "第１０話", "第１１話", "第１２話", "第１３話", "第１４話", "第１５話", "第１６話",
+		"第１７話", "第１８話", "第１９話", "第２０話", "第２１話", "第２２話", "第２３話", "第２４話",
+		"第２５話", "第２６話", "第２７話", "第２８話", "第２９話", "第３０話", "第３１話", "第３２話",
+		"第３３話", "第３４話", "第３５話", "第３６話", "第３７話", "第３８話", "第３９話", "第４０話",
+		"第４１話", "第４２話", "第４３話", "第４４話", "第４５話", "第４６話", "第４７話", "第４８話",
+		"第４９話", "第５０話", "第５１話", "第５２話", "第５３話", "第５４話", "第５５話", "第５６話",
+		"第５７話", "第５８話", "第５９話", "第６０話", "第６１話", "第６２話", "第６３話", "第６４話",
+		"第６５話", "第６６話", "第６７話", "第６８話", "第６９話", "第７０話", "第７１話", "第７２話",
+		"第７３話", "第７４話", "第７５話", "第７６話", "第７７話", "第７８話", "第７９話", "第８０話",
+		"第８１話", "第８２話", "第８３話", "第８４話", "第８５話", "第８６話", "第８７話", "第８８話",
+		"第８９話", "第９０話", "第９１話", "第９２話", "第９３話", "第９４話", "第９５話", "第９６話",
+		"第９７話", "第９８話", "第９９話", "第１００話", "第１０１話", "第１０２話", "第１０３話", "第１０４話",
+		"第１０５話", "第１０６話", "第１０７話", "第１０８話", "第１０９話", "第１１０話", "第１１１話", "第１１２話",
+		"第１１３話", "依頼１", "依頼２", "依頼３", "依頼４", "依頼５", "依頼６", "依頼７",
+	};
+	string[] res_del_str = new string[] {"Delete the device copy", "Delete the external copy", "Cancel"};
+	string[] res_down_str = new string[] {"外部ストレージに保存", "本体に保存", "キャンセル"};
+	string[] res_redown_str = new string[] {"ダウンロード", "キャンセル"};
+	string[] shokai_msg_str = new string[] {"ご案内", "遊ぶ前にお読みください。", "初めての起動でゲームのデータをダウンロードします。", "通信の安定した所でお使いください。", "画面をタップすると進みます。"};
+	int[] sin90_tbl = new int[] {
+		0, 1144, 2287, 3430, 4572, 5712, 6850, 7987, 9121, 10252, 11380, 12505, 13626,
+		14742, 15855, 16962, 18064, 19161, 20252, 21336, 22415, 23486, 24550, 25607, 26656, 27697,
+		28729, 29753, 30767, 31772, 32768, 33754, 34729, 35693, 36647, 37590, 38521, 39441, 40348,
+		41243, 42126, 42995, 43852, 44695, 45525, 46341, 47143, 47930, 48703, 49461, 50203, 50931,
+		51643, 52339, 53020, 53684, 54332, 54963, 55578, 56175, 56756, 57319, 57865, 58393, 58903,
+		59396, 59870, 60326, 60764, 61183, 61584, 61966, 62328, 62672, 62997, 63303, 63589, 63856,
+		64104, 64332, 64540, 64729, 64898, 65048, 65177, 65287, 65376, 65446, 65496, 65526, 65536,
+	};
+	int[] sub_download_file_tbl = new int[] {1, 1};
+	string[] texture_tbl = new string[] {"sys_tex_00", "sys_tex_01", "sys_tex_02", "sys_tex_03", "sys_tex_04", "sys_tex_05", "sys_tex_06", "sys_tex_07", "sys_tex_08", "sys_tex_09", "sys_tex_10", "sys_tex_11", "sys_tex_12", "sys_tex_13", "sys_tex_14"};
+	short[] title_new_ptn = new short[] {0, 0, 600, 200};
 	int[][] trophy_tbl = new int[1][];
-	int[] zwrite_tbl = new int[1];
+	string[] zwrite_tbl = new string[] {"ZWrite Off", "ZWrite On"};
 }
