@@ -235,7 +235,7 @@ public partial class gameSystem
 			{
 				int dest_x = (int)app.move_pos_x[slot][app.move_pos_idx[slot]];
 				int dest_y = (int)app.move_pos_y[slot][app.move_pos_idx[slot]];
-				// Waypoints for target 201 go through scroll_base_x_get/y_get with 60. Waypoints
+				// Waypoints for target 201 go through gctrl_scroll_base_x_get/y_get with 60. Waypoints
 				// for 200 are used as given.
 				if (target == 201)
 				{

@@ -909,7 +909,7 @@ public partial class gameSystem {
                     }
 
                     if( next_loop && icade_not_flip_flg == 0 ){
-                        idx = 1 << (int)sys_button_key[i,11];
+                        idx = 1L << (int)sys_button_key[i,11];
                         // Held bits are set only while icade_btn_on_cnt is above 0, and trigger
                         // bits only for action 1. icade_joy_mem is updated either way.
                         if( icade_btn_on_cnt > 0 ){
@@ -1151,7 +1151,7 @@ public partial class gameSystem {
                 int num = (int)sys_button_key[key_code_tag,11];
                 // A bit number of 0 yields 0, so bit 0 cannot come from a tag.
                 if( num != 0 ){
-                    ret = 1 << num;
+                    ret = 1L << num;
                 }
             }
         }

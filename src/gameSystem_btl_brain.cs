@@ -440,6 +440,7 @@ public partial class gameSystem {
 	}
 
 	// 使える技をさがす　kind 0 攻撃魔法　1 回復魔法　2 蘇生　3 ビートスキル　4 状態異常魔法　5 補助魔法
+	// （6 状態を治す魔法はオートでは選ばない）
 	private int btl_brain_skill_get(GameLib app, int a, int kind){
 		int chr = app.scr_hensu[269+a];
 		int i, j, s;
@@ -483,7 +484,10 @@ public partial class gameSystem {
 			if(tbl[8] >= 200 && tbl[8] <= 203){
 				return 5;
 			}
-			return 1;
+			if(tbl[7] > 0){
+				return 1;
+			}
+			return 6;
 		}
 		if(btl_skl_ijyou_chk(tbl[8]) != 0 && tbl[7] == 0){
 			return 4;

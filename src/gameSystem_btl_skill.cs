@@ -17,8 +17,9 @@ public partial class gameSystem {
 
 		app.skillIdxSta = skl;
 		app.k_skl_idx = (short)skl;
+		// 魔法は 2、ビートスキルと敵の技は 9（敵の技の物理・魔法は btl_damage_get が列9・列12で決める）
 		app.btl_com_dat = 2;
-		if(skl >= KEY_DIR_16 && skl < 74){
+		if(skl >= KEY_DIR_16){
 			app.btl_com_dat = 9;
 		}
 		app.btl_effect = KEY_DIR_10;
@@ -145,7 +146,7 @@ public partial class gameSystem {
 		long ld;
 		int drain = 0;
 
-		if(app.btl_com_dat == 2){
+		if(app.btl_com_dat == 2 || skill_data_tbl[skl][KEY_DIR_SC_UP] == -9){
 			mode = 1;
 		}
 		if(tbl[2] == 1 || tbl[2] == 2){

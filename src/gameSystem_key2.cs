@@ -67,6 +67,10 @@ public partial class gameSystem {
 
 		if( key == -2 )
 		{
+			if( shared_data.sys_key_req_wait > 0 )
+			{
+				shared_data.sys_key_req_wait--;
+			}
 			spc_key_joy_set( gameLibWork );
 			sys_key_req_num = -2;
 			sys_key_req_tag = 0;
@@ -84,6 +88,14 @@ public partial class gameSystem {
 				}
 			}
 			sys_key_on_buff_set();
+			return;
+		}
+
+		// 待ちの間はボタンを置かない
+		if( shared_data.sys_key_req_wait > 0 )
+		{
+			sys_key_req_num = -2;
+			sys_key_req_tag = 0;
 			return;
 		}
 

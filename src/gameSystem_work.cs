@@ -254,7 +254,7 @@ public partial class gameSystem {
 	int save_clip_idx;
 	int screen_rotate;
 	string sdcard_path = "";
-	int search_fixpi;
+	int search_fixpi = 12867;	// pi in the 4096 fixed point of _atan2
 	int sensor_data_in;
 	int show_interstitial_end_flg;
 	static int[] slot_param_mode_rnd_tbl = new int[1];
