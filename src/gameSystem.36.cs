@@ -17,7 +17,24 @@ public partial class gameSystem {
 
 
 	short[][] chr_ptn_tbl;
-	short[][] chr_ptn_idx_tbl;
+	short[][] chr_ptn_idx_tbl = new short[][] {
+		new short[] {0, 0}, new short[] {1, 0}, new short[] {2, 0}, new short[] {3, 0}, new short[] {4, 0}, new short[] {5, 0}, new short[] {6, 0}, new short[] {7, 0},
+		new short[] {8, 0}, new short[] {9, 0}, new short[] {10, 0}, new short[] {11, 0}, new short[] {12, 0}, new short[] {13, 0}, new short[] {14, 0}, new short[] {15, 0},
+		new short[] {16, 0}, new short[] {17, 0}, new short[] {18, 0}, new short[] {19, 0}, new short[] {20, 0}, new short[] {21, 0}, new short[] {22, 0}, new short[] {23, 0},
+		new short[] {24, 0}, new short[] {25, 0}, new short[] {26, 0}, new short[] {27, 0}, new short[] {28, 0}, new short[] {29, 0}, new short[] {30, 0}, new short[] {31, 0},
+		new short[] {32, 0}, new short[] {33, 0}, new short[] {34, 0}, new short[] {35, 0}, new short[] {36, 0}, new short[] {37, 0}, new short[] {38, 0}, new short[] {39, 0},
+		new short[] {40, 0}, new short[] {41, 0}, new short[] {42, 0}, new short[] {43, 0}, new short[] {44, 0}, new short[] {45, 0}, new short[] {46, 0}, new short[] {47, 0},
+		new short[] {48, 0}, new short[] {49, 0}, new short[] {50, 0}, new short[] {51, 0}, new short[] {52, 0}, new short[] {53, 0}, new short[] {54, 0}, new short[] {55, 0},
+		new short[] {56, 0}, new short[] {57, 0}, new short[] {58, 0}, new short[] {59, 0}, new short[] {60, 0}, new short[] {61, 0}, new short[] {62, 0}, new short[] {63, 0},
+		new short[] {64, 0}, new short[] {65, 0}, new short[] {66, 0}, new short[] {67, 0}, new short[] {68, 0}, new short[] {69, 0}, new short[] {70, 0}, new short[] {71, 0},
+		new short[] {72, 0}, new short[] {73, 0}, new short[] {74, 0}, new short[] {75, 0}, new short[] {76, 0}, new short[] {77, 0}, new short[] {78, 0}, new short[] {79, 0},
+		new short[] {80, 0}, new short[] {81, 0}, new short[] {82, 0}, new short[] {83, 0}, new short[] {84, 0}, new short[] {85, 0}, new short[] {86, 0}, new short[] {87, 0},
+		new short[] {88, 0}, new short[] {89, 0}, new short[] {90, 0}, new short[] {91, 0}, new short[] {92, 0}, new short[] {93, 0}, new short[] {94, 0}, new short[] {95, 0},
+		new short[] {96, 0}, new short[] {97, 0}, new short[] {98, 0}, new short[] {99, 0}, new short[] {100, 0}, new short[] {101, 0}, new short[] {102, 0}, new short[] {103, 0},
+		new short[] {104, 0}, new short[] {105, 0}, new short[] {106, 0}, new short[] {107, 0}, new short[] {108, 0}, new short[] {109, 0}, new short[] {110, 0}, new short[] {111, 0},
+		new short[] {112, 0}, new short[] {113, 0}, new short[] {114, 0}, new short[] {115, 0}, new short[] {116, 0}, new short[] {117, 0}, new short[] {118, 0}, new short[] {119, 0},
+		new short[] {120, 0}, new short[] {121, 0}, new short[] {122, 0}, new short[] {123, 0}, new short[] {124, 0}, new short[] {125, 0}, new short[] {126, 0}, new short[] {127, 0},
+	};
 	short[] dam_ptn_tbl;
 	short[][] dam_cen_tbl;
 

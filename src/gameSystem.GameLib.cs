@@ -90,7 +90,7 @@ public partial class gameSystem {
 		public int bomb_chr_idx;
 		public int bonus_point_add_flg;
 		public int boots_time;
-		public short bosWarItemGetNum;
+		public short bosWarItemGetNum = -1;	// -1 none (bos_war_item_init)
 		public short bosWarItemGetTim;
 		public short bosWarItemGetTimMax;
 		public bool boss_cam_flg;

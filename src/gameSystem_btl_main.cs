@@ -2,6 +2,8 @@ using UnityEngine;
 
 // ゲーム進行クラス　バトル本体
 public partial class gameSystem {
+	// 戦闘キャラのオブジェクトごとの今のモーション（ループか止めのもの）
+	byte[] cobj_ani_type = new byte[50];
 
 	// 戦闘メイン　btl_pha
 	//  0 行動ゲージ待ち　2 コマンド入力　4 行動中　5 行動終了／戦闘終了　6/7 味方／敵ターゲット選択
@@ -1113,7 +1115,7 @@ public partial class gameSystem {
 	}
 
 	//------------------------------------------------------------
-	// キャラの描画依頼（pha_btl の３Ｄの間に呼ばれる）
+	// キャラとエフェクトの描画依頼（pha_btl の３Ｄの間に呼ばれる）
 	private void btl_char_disp(GameLib app){
 		int i, cha, x, y;
 
@@ -1153,5 +1155,8 @@ public partial class gameSystem {
 		if(app.btl_pha == 6 || app.btl_pha == 7 || (app.btl_pha == 4 && (app.btl_moji_flg & 0x800) != 0)){
 			tag_sel_draw(app);
 		}
+
+		// 頼まれたエフェクトを待ちが明けたものから出す（終わったものは続く efe_control が消す）
+		draw_req_effect(0, 500);
 	}
 }

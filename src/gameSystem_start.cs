@@ -23,7 +23,9 @@ public partial class gameSystem {
 	void Update() {
 		not_flip_cnt_ctrl();
 		req_init();
+		g2d_req_init(layer_zoom[cam_layer]);
 		game_exec();
+		req_flush(0);
 		req_end();
 
 		// first_exec_flg 2 asks for the memory release after a purchase dialog.
@@ -36,6 +38,8 @@ public partial class gameSystem {
 		if (coroutine_make_flg != 0) {
 			IEnumerator co = null;
 			if (coroutine_make_flg == 1 || coroutine_make_flg == 2) {
+				// 1 loads the whole area, 2 only the map itself; phase 12 waits for 0.
+				coroutine_pha = coroutine_make_flg;
 				co = coroutine_map_res_read(gameLibWork);
 			} else if (coroutine_make_flg == 3) {
 				co = coroutine_data_download(gameLibWork);

@@ -108,8 +108,23 @@ public partial class gameSystem {
 		new int[] {1, 2, 8, 7, 9, 4},
 	};
 	string[][] help = new string[1][];
-	static short[][] ini_ply_data = new short[8][];
-	static short[][] ini_zoku_data = new short[8][];
+	// Per character: level, the three element slots (-1 empty), weapon, armour and accessory
+	// (-1 none), then seven starting skills (-1 none).
+	static short[][] ini_ply_data = new short[][] {
+		new short[] {1, 0, -1, -1, -1, -1, -1, 0, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 1, -1, -1, -1, -1, -1, 10, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 2, -1, -1, -1, -1, -1, 20, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 4, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+	};
+	// Per character: the levels of elements 0, 1 and 2.
+	static short[][] ini_zoku_data = new short[][] {
+		new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0},
+		new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0},
+	};
 	short[] kumo03_ptn = new short[] {0, 0, 256, 128};
 	string[] lighting_tbl = new string[] {"Lighting Off", "Lighting On"};
 	int[] logo_cnt_tim = new int[] {60};

@@ -53,7 +53,6 @@ public partial class gameSystem {
 	int clip_w;
 	int clip_x;
 	int clip_y;
-	byte[] cobj_ani_type = new byte[1];
 	bool[] cobj_data_del_flg = new bool[35];
 	bool[] cobj_tex_del_flg = new bool[200];
 	static int cock_draw_alpha;
@@ -73,7 +72,7 @@ public partial class gameSystem {
 	int[] data_download_sub_idx = new int[2];
 	int[] data_download_sub_max = new int[2];
 	short[,] data_download_sub_tbl = new short[2, 1];
-	short[] data_download_tbl = new short[2 + 1];
+	short[] data_download_tbl = new short[3];
 	string del_motion_name = "";
 	static int delegate_idx;
 	int disp_height;

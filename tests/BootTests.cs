@@ -7,7 +7,7 @@ using Xunit;
 // The game runs from its start through the player's host loop, as `dotnet run --project player` does.
 public class BootTests : IDisposable
 {
-	readonly string save = Path.Combine(Path.GetTempPath(), "boot_" + Guid.NewGuid().ToString("N"));
+	readonly string save = Play.NewSaveFolder();
 
 	public void Dispose()
 	{
@@ -23,5 +23,34 @@ public class BootTests : IDisposable
 		string record = Path.Combine(save, "mem", "savedata0");
 		Assert.True(File.Exists(record));
 		Assert.Equal(256, new FileInfo(record).Length);
+	}
+
+	[Fact]
+	public void FirstRunDownloadsTheDataAndReachesTheTitleMenu()
+	{
+		Host host = new Host(save);
+		Play.FirstRunToTitle(host);
+		Assert.Equal(7, host.App.gamPha);
+		string[] data = Directory.GetFiles(save, "data0*.bin", SearchOption.AllDirectories);
+		Assert.Equal(4, data.Length);	// two files and their hashes
+	}
+
+	[Fact]
+	public void LaterRunChecksTheDataAndGoesStraightToTheLogo()
+	{
+		Play.FirstRunToTitle(new Host(save));
+		Host host = new Host(save);
+		Assert.True(Play.RunUntil(host, 7, 1500));
+	}
+
+	[Fact]
+	public void BrokenDataFileIsOfferedForDownloadAgain()
+	{
+		Play.FirstRunToTitle(new Host(save));
+		string file = Directory.GetFiles(save, "data01.bin", SearchOption.AllDirectories)[0];
+		File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+		Host host = new Host(save);
+		while (host.App.gamMod != 27 && host.Frame < 1500) host.Step();
+		Assert.Equal(27, host.App.gamMod);
 	}
 }
