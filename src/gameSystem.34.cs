@@ -38,7 +38,7 @@ public partial class gameSystem
 		short fillWlk;
 		int zero;
 		kumo_stop = zero = 0;
-		self.mini_map_wait = zero;
+		app.mini_map_wait = zero;
 		tblIdx = map_file_tbl_idx_get(app, map_no, pla_no);
 		fileOfs = 0;
 		app.map_png_num = (sbyte)tblIdx;

@@ -346,7 +346,7 @@ public partial class gameSystem
 			int width = this.get_str_width(text) + gameSystem.KEY_DIR_18;
 			int height = gameSystem.KEY_DIR_26;
 			int px = (screen_width - width) / 2;
-			int py = gameSystem.cock_draw_alpha - 100;
+			int py = app.cock_draw_alpha - 100;
 			// Records the bottom edge of the label for code that lays things out below it.
 			gameSystem.map_name_pos_y = py + height;
 			this.fillRectRGB(px, py, width, height, -2145378272, -1, 1);

@@ -180,7 +180,7 @@ public partial class gameSystem {
 		public int[] btl_chr_ofs_y = new int[4];
 		public int btl_chr_one_death;
 		public float[] btl_chr_pos = new float[12];
-		public int[,] btl_chr_pos_dat = new int[4, 6];
+		public float[,] btl_chr_pos_dat = new float[4, 6];
 		public float[] btl_chr_pos_ofsz = new float[12];
 		public int[] btl_chr_ptn = new int[12];
 		public int[] btl_chr_ptn_cancel_cnt = new int[4];
@@ -676,7 +676,7 @@ public partial class gameSystem {
 		public int item_show_mode;
 		public int item_use_mode;
 		public sbyte jidou_muki;
-		public int[,] job_brain_tbl = new int[4, 14];
+		public int[,] job_brain_tbl = new int[8, 14];
 		public long joy;
 		public long joyAdd;
 		public long joyAddOld;

@@ -80,8 +80,8 @@ public partial class gameSystem {
 	int[] drag_time = new int[3];
 	int[] drag_wait = new int[3];
 	int flick_end_flg;
-	int[] flick_start_x = new int[1];
-	int[] flick_start_y = new int[1];
+	int[] flick_start_x = new int[] {-1};	// -1: no flick being tracked (flick_chk)
+	int[] flick_start_y = new int[] {-1};
 	int[] flick_time = new int[1];
 	bool icade_active;
 	int icade_btn_num;

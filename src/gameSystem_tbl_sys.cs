@@ -44,11 +44,16 @@ public partial class gameSystem {
 		new string[] {"game", "event93", ""},
 	};
 	int[][] anime_link_tbl2 = new int[1][];
-	string[] ask_str2 = new string[2];
+	string[] ask_str2 = new string[] {"はい", "いいえ"};
 	string[] bind_tbl = new string[] {"", "Bind \"TexCoord\", texcoord"};
 	string[] blend_tbl = new string[] {"Blend SrcAlpha OneMinusSrcAlpha", "Blend SrcAlpha One"};
 	int[] boss_voi_tbl_idx = new int[1];
-	float[][] btl_chr_amb_light_col_tbl = new float[1][];
+	float[][] btl_chr_amb_light_col_tbl = new float[][] {
+		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
+		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
+		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
+		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
+	};
 	short[] bup00_ptn = new short[1];
 	short[] bup01_ptn = new short[1];
 	short[] bup02_ptn = new short[1];
@@ -73,12 +78,17 @@ public partial class gameSystem {
 	string e_analytics_privacy_url = "https://www.example.com/privacy/";
 	string[] e_analytics_qes_msg_str = new string[] {"Help us make the game better", "May we send anonymous play data?", "No personal data is sent.", "Thank you for your help.", "Privacy policy:"};
 	string[] e_analytics_qes_str = new string[] {"Don't send", "Send"};
-	string[] e_ask_str2 = new string[2];
+	string[] e_ask_str2 = new string[] {"Yes", "No"};
 	string[][] e_notify_achievement_tbl = new string[1][];
+	// Per option (opt_dat_idx): the names of its values.
 	static string[][] e_opt_dat_str = new string[][] {
 		new string[] {"-"}, new string[] {"-"}, new string[] {"-"}, new string[] {"Reset"},
-		new string[] {"Normal", "Fast"}, new string[] {"Off", "On"}, new string[] {"Don't send", "Send"},
+		new string[] {"Normal", "Fast"}, new string[] {"Manual", "Auto"}, new string[] {"Don't send", "Send"},
 		new string[] {"Easy", "Normal", "Hard", "Expert"},
+		new string[] {"Tap to move", "Drag to move", "Pad", "Large pad"}, new string[] {"Set"},
+		new string[] {"Off", "On"}, new string[] {"Off", "On"}, new string[] {"Off", "On"}, new string[] {"Off", "On"},
+		new string[] {"Clear", "Solid"}, new string[] {"Off", "On"}, new string[] {"Off", "On"}, new string[] {"Off", "On"},
+		new string[] {"Fixed", "Free"}, new string[] {"Reset"},
 	};
 	static string[] e_quest_name_tbl = new string[] {
 		"Chapter 1", "Chapter 2", "Chapter 3", "Chapter 4", "Chapter 5", "Chapter 6", "Chapter 7", "Chapter 8",
@@ -107,7 +117,185 @@ public partial class gameSystem {
 		new int[] {1, 2, 3, 7, 9, 4},
 		new int[] {1, 2, 8, 7, 9, 4},
 	};
-	string[][] help = new string[1][];
+	// Per topic (ten, as the help grid shows them): its lines, 15 or more (one view); see
+	// menu_help_draw for the line markup.
+	string[][] help = new string[][] {
+		new string[] {
+			"@0*操作方法",
+			"",
+			"*タップ：ボタンや項目を選びます。",
+			"*もう一度タップすると決定します。",
+			"*ドラッグ：リストやバーを動かします。",
+			"*フリック：ページをめくります。",
+			"",
+			"@1*移動",
+			"*フィールドでは行きたい所をタップします。",
+			"*オプションでドラッグやパッドにもできます。",
+			"",
+			"@1*戻る",
+			"*右下の戻るボタンか、",
+			"*端末の戻るキーで一つ前に戻ります。",
+			"*タイトルで戻るキーを押すと",
+			"*ゲームを終えるか聞かれます。",
+			"",
+			"#000$-350$パッドの位置はオプションで変えられます。",
+			"",
+			"*おわり",
+		},
+		new string[] {
+			"@0*フィールド",
+			"",
+			"*人や物の前でタップすると話したり調べたりします。",
+			"*宝箱はタップで開けます。",
+			"*出口に入ると次のマップへ移ります。",
+			"",
+			"@1*ミニマップ",
+			"*今いる場所が分かります。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*メニュー",
+			"",
+			"*メニューボタンで開きます。",
+			"*道具、スキル、装備、状態、",
+			"*クエスト、システムがあります。",
+			"*システムからセーブ、ロード、",
+			"*オプションを選べます。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*戦闘",
+			"",
+			"*敵に出会うと戦闘になります。",
+			"*仲間ごとにコマンドを選びます。",
+			"*オートにすると仲間が自分で戦います。",
+			"*敵をすべて倒すと勝ちです。",
+			"*経験値とお金が手に入ります。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*スキル",
+			"",
+			"*スキルはＳＰを使って出します。",
+			"*レベルが上がると覚えます。",
+			"*フィールドで使えるスキルもあります。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*装備",
+			"",
+			"*装備画面で武器、防具、装飾品を選びます。",
+			"*最強装備でまとめて選べます。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*アイテム",
+			"",
+			"*道具画面で使う道具を選びます。",
+			"*使う相手を選ぶと使えます。",
+			"*戦闘中にも使えます。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*お店と宿屋",
+			"",
+			"*お店では道具や装備を売り買いします。",
+			"*宿屋に泊まるとＨＰとＳＰが回復します。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*クエスト",
+			"",
+			"*クエスト画面で進めている物語と",
+			"*受けた依頼を見られます。",
+			"*迷ったら確かめましょう。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+		new string[] {
+			"@0*セーブ",
+			"",
+			"*メニューのシステムからセーブします。",
+			"*記録は三つまで残せます。",
+			"*歩くのを止めたときやイベントの後は",
+			"*自動で中断セーブされます。",
+			"*タイトルのつづきからで再開できます。",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+			"",
+		},
+	};
 	// Per character: level, the three element slots (-1 empty), weapon, armour and accessory
 	// (-1 none), then seven starting skills (-1 none).
 	static short[][] ini_ply_data = new short[][] {
@@ -140,11 +328,17 @@ public partial class gameSystem {
 		new int[] {6, 3, 0, 61},
 		new int[] {-1, -1, -1, -1},
 	};
-	static int[] opt_dat_idx = new int[] {0, 1, 2, 3, 4, 5, 6, 7};
+	// The option rows in order, as menu_option_ctrl numbers them (3 reset volume, 7 difficulty,
+	// 8 controls, 9 pad position, 11 vibration, 19 reset all): the option shown on each row.
+	static int[] opt_dat_idx = new int[] {0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19};
 	static string[][] opt_dat_str = new string[][] {
 		new string[] {"－"}, new string[] {"－"}, new string[] {"－"}, new string[] {"初期化"},
-		new string[] {"ふつう", "速い"}, new string[] {"オフ", "オン"}, new string[] {"送らない", "送る"},
+		new string[] {"ふつう", "速い"}, new string[] {"手動", "オート"}, new string[] {"送らない", "送る"},
 		new string[] {"ＥＡＳＹ", "ＮＯＲＭＡＬ", "ＨＡＲＤ", "ＨＥＬＬ"},
+		new string[] {"タップ移動", "ドラッグ移動", "パッド", "大きいパッド"}, new string[] {"設定"},
+		new string[] {"オフ", "オン"}, new string[] {"オフ", "オン"}, new string[] {"オフ", "オン"}, new string[] {"オフ", "オン"},
+		new string[] {"透ける", "透けない"}, new string[] {"オフ", "オン"}, new string[] {"オフ", "オン"}, new string[] {"オフ", "オン"},
+		new string[] {"固定", "自由"}, new string[] {"初期化"},
 	};
 	int[] point_add_num = new int[] {100};
 	string[][] prologue2_str = new string[1][];

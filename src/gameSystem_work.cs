@@ -53,9 +53,8 @@ public partial class gameSystem {
 	int clip_w;
 	int clip_x;
 	int clip_y;
-	bool[] cobj_data_del_flg = new bool[35];
+	bool[] cobj_data_del_flg = new bool[50];
 	bool[] cobj_tex_del_flg = new bool[200];
-	static int cock_draw_alpha;
 	int code_analytics_value;
 	bool code_escape_on;
 	bool code_menu_on;
@@ -171,7 +170,6 @@ public partial class gameSystem {
 	static int menu_ret_req_flg;
 	static int menu_ret_snd_cancel_flg;
 	sbyte menu_stat_img_set_flg;
-	int mini_map_wait;
 	string model_name = "";
 	int move_time_cnter;
 	int move_time_cnter_w;

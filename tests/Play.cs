@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 
 // Steps shared by the tests: the taps a player makes on the way to the title menu.
 public static class Play
@@ -32,5 +33,48 @@ public static class Play
 		host.Run(20);
 		host.Tap(480, 420);
 		RunUntil(host, 7);
+	}
+
+	// A finger put down at (x, y0), moved to (x, y1) over the given frames, held there a moment
+	// and lifted: a slow drag, with no flick.
+	public static void Drag(Host host, int x, int y0, int y1, int frames = 30)
+	{
+		Finger(host, x, y0, TouchPhase.Began);
+		for (int i = 1; i <= frames; i++)
+			Finger(host, x, y0 + (y1 - y0) * i / frames, TouchPhase.Moved);
+		for (int i = 0; i < 5; i++)
+			Finger(host, x, y1, TouchPhase.Stationary);
+		Finger(host, x, y1, TouchPhase.Ended);
+		EngineHost.SetTouches();
+	}
+
+	static void Finger(Host host, int x, int y, TouchPhase phase)
+	{
+		EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(x, EngineHost.ScreenHeight - y), phase = phase });
+		host.Step();
+	}
+
+	// On the title menu (phase 7): the first tap opens the menu drum; then the drum is dragged
+	// until the item (0 New game, 1 Continue, 2 Load, 3 Options, 4 Help, 5 Review) sits in its
+	// middle row (60 pixels a row, either way round), and that row is tapped.
+	public static void ChooseTitleItem(Host host, int item)
+	{
+		if (host.App.logo_cnt != -1)
+		{
+			host.Tap(480, 320);
+			host.Run(10);
+		}
+		int at = Array.IndexOf(host.App.have_item_list, (short)item, 0, host.App.have_item_list_max);
+		int rows = at - host.App.itemIdx;
+		int count = host.App.have_item_list_max;
+		if (rows > count / 2) rows -= count;		// the drum loops: the shorter way round
+		if (rows < -count / 2) rows += count;
+		if (rows != 0)
+		{
+			Drag(host, 480, 484, 484 - rows * 60);
+			host.Run(20);
+		}
+		host.Tap(480, 484);
+		host.Run(5);
 	}
 }
