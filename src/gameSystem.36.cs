@@ -16,6 +16,8 @@ public partial class gameSystem {
 	public const int SYS_KEY_BUTTON_ON = 0x00000100;	// b:(1<<8)
 
 
+	// Pattern rows (image_ptn): four frames (chr_ptn) per facing, -1 unused; a character standing
+	// still uses its row + 16. Rows 56-59: the chests, closed and open.
 	short[][] chr_ptn_tbl = new short[][] {
 		new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10}, new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10},
 		new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10}, new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10},

@@ -1012,8 +1012,9 @@ public partial class gameSystem {
 			return;
 		}
 
-		// リザルトへ
+		// リザルトへ　ここからは戦闘外の値（逃走と同じ）
 		app.result_start_flg = true;
+		app.battle_flg = false;
 		app.btl_auto_flg = app.btl_auto_flg_keep = false;
 		if(app.get_exp_late <= 0) app.get_exp_late = 1;
 		if(app.get_exp_late2 <= 0) app.get_exp_late2 = 1;

@@ -4,7 +4,8 @@ using System.Text;
 using UnityEngine;
 
 public partial class gameSystem {
-	string[] achievement_id_tbl = new string[1];
+	// Achievements (trophy_tbl rows): 0x12 every chest opened.
+	string[] achievement_id_tbl = new string[] {"achievement_chests"};
 	int[][] analytics_item_send_idx_tbl = new int[1][];
 	string analytics_privacy_url = "https://www.example.com/privacy/";
 	string[] analytics_qes_msg_str = new string[] {"ゲーム改善へのご協力のお願い", "匿名のプレイ情報を送ってもよろしいですか？", "個人情報は送りません。", "ご協力ありがとうございます。", "プライバシーポリシー："};
@@ -79,7 +80,9 @@ public partial class gameSystem {
 	string[] e_analytics_qes_msg_str = new string[] {"Help us make the game better", "May we send anonymous play data?", "No personal data is sent.", "Thank you for your help.", "Privacy policy:"};
 	string[] e_analytics_qes_str = new string[] {"Don't send", "Send"};
 	string[] e_ask_str2 = new string[] {"Yes", "No"};
-	string[][] e_notify_achievement_tbl = new string[1][];
+	string[][] e_notify_achievement_tbl = new string[][] {
+		new string[] {"Treasure hunter", "You opened every chest."},
+	};
 	// Per option (opt_dat_idx): the names of its values.
 	static string[][] e_opt_dat_str = new string[][] {
 		new string[] {"-"}, new string[] {"-"}, new string[] {"-"}, new string[] {"Reset"},
@@ -318,7 +321,9 @@ public partial class gameSystem {
 	int[] logo_cnt_tim = new int[] {60};
 	int[] logo_pha_chg = new int[] {5};
 	int[][] mov_efe_tbl = new int[1][];
-	string[][] notify_achievement_tbl = new string[1][];
+	string[][] notify_achievement_tbl = new string[][] {
+		new string[] {"宝探しの名人", "すべての宝箱を開けた。"},
+	};
 	string now_ply_motion_name2 = "";
 	string ns_msg_null = "";
 	int[] num_keta_tbl = new int[] {0, 10, 100, 1000, 10000, 100000, 1000000, 10000000, 100000000, 1000000000};
@@ -376,6 +381,10 @@ public partial class gameSystem {
 	int[] sub_download_file_tbl = new int[] {1, 1};
 	string[] texture_tbl = new string[] {"sys_tex_00", "sys_tex_01", "sys_tex_02", "sys_tex_03", "sys_tex_04", "sys_tex_05", "sys_tex_06", "sys_tex_07", "sys_tex_08", "sys_tex_09", "sys_tex_10", "sys_tex_11", "sys_tex_12", "sys_tex_13", "sys_tex_14"};
 	short[] title_new_ptn = new short[] {0, 0, 600, 200};
-	int[][] trophy_tbl = new int[1][];
+	// Achievements: kind (0), number; ends with -1.
+	int[][] trophy_tbl = new int[][] {
+		new int[] {0, 0x12},
+		new int[] {-1, -1},
+	};
 	string[] zwrite_tbl = new string[] {"ZWrite Off", "ZWrite On"};
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Steps shared by the tests: the taps a player makes on the way to the title menu.
@@ -77,4 +78,120 @@ public static class Play
 		host.Tap(480, 484);
 		host.Run(5);
 	}
+
+	// Battle steps (BattleTests).
+
+	// From the title menu: New game at Normal difficulty (already marked, so one tap decides), up
+	// to the first map (phase 13).
+	public static bool NewGameToField(Host host)
+	{
+		ChooseTitleItem(host, 0);
+		if (!RunUntil(host, 57, 30))
+			return false;
+		host.Run(10);
+		host.Tap(355, 420);
+		return RunUntil(host, 13, 300);
+	}
+
+	// A finger held at (x, y) while the game stays in phase pha, at most the given frames: on the
+	// field the hero walks toward it, a cell at a time.
+	public static void Hold(Host host, int x, int y, int frames, int pha)
+	{
+		Finger(host, x, y, TouchPhase.Began);
+		for (int i = 0; i < frames && host.App.gamPha == pha; i++)
+			Finger(host, x, y, TouchPhase.Stationary);
+		Finger(host, x, y, TouchPhase.Ended);
+		EngineHost.SetTouches();
+	}
+
+	// On the field (phase 13): walks toward (x0, y0) and then toward (x1, y1), hold after hold,
+	// until a random encounter starts a battle (phase 34); false if none within max frames.
+	public static bool WalkUntilBattle(Host host, int x0, int y0, int frames0, int x1, int y1, int frames1, int max = 4000)
+	{
+		int end = host.Frame + max;
+		while (host.Frame < end && host.App.gamPha == 13)
+		{
+			Hold(host, x0, y0, frames0, 13);
+			Hold(host, x1, y1, frames1, 13);
+		}
+		return RunUntil(host, 34, 200);
+	}
+
+	// The area that the game registered (sys_key_req) for key: x, y, width, height; null if none.
+	public static long[] KeyArea(int key)
+	{
+		long[,] keys = (long[,])typeof(gameSystem).GetField("sys_button_key", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		for (int i = 0; i < keys.GetLength(0); i++)
+			if (keys[i, 11] == key && keys[i, 12] != -1)
+				return new long[] { keys[i, 0], keys[i, 1], keys[i, 2], keys[i, 3] };
+		return null;
+	}
+
+	// Taps the middle of the area registered for key; false if none.
+	public static bool TapKey(Host host, int key)
+	{
+		long[] a = KeyArea(key);
+		if (a == null)
+			return false;
+		host.Tap((int)(a[0] + a[2] / 2), (int)(a[1] + a[3] / 2));
+		return true;
+	}
+
+	// In battle: runs frames until the party's command input (btl_pha 2) shows its buttons, tapping
+	// away the chart that comes first; false if the battle ended or max frames passed.
+	public static bool WaitForCommand(Host host, int max = 1500)
+	{
+		int end = host.Frame + max;
+		while (host.Frame < end && host.App.gamPha == 34 && (host.App.btl_pha != 2 || KeyArea(14) == null || host.App.btl_menu_move_time != 0))
+		{
+			if (host.App.btl_pha == 38)
+				host.Tap(480, 320);
+			else
+				host.Step();
+		}
+		host.Run(2);
+		return host.App.gamPha == 34 && host.App.btl_pha == 2;
+	}
+
+	// A command button (0 attack, 1 art, 2 combination, 3 repeat, 4 magic, 5 item, 6 guard, 7 auto):
+	// the first tap on another button only moves the cursor there, the second decides.
+	public static void Command(Host host, int cmd)
+	{
+		for (int i = 0; i < 2 && host.App.btl_pha == 2; i++)
+		{
+			TapKey(host, 14 + cmd);
+			host.Run(5);
+		}
+	}
+
+	// Choosing an enemy (btl_pha 7): taps the first enemy area shown (keys 19..27).
+	public static bool TapEnemy(Host host)
+	{
+		for (int key = 19; key <= 27; key++)
+			if (TapKey(host, key))
+				return true;
+		return false;
+	}
+
+	// Attacks the first enemy at every command input and taps through the results, until the
+	// battle is over (the game leaves phase 34); false if still fighting after max frames.
+	public static bool FightByAttacking(Host host, int max = 8000)
+	{
+		int end = host.Frame + max;
+		while (host.Frame < end && host.App.gamPha == 34)
+		{
+			if (host.App.btl_result_flg)
+				host.Tap(480, 320);
+			else if (host.App.btl_pha == 38)
+				host.Tap(480, 320);
+			else if (host.App.btl_pha == 2 && KeyArea(14) != null && host.App.btl_menu_move_time == 0)
+				Command(host, 0);
+			else if (host.App.btl_pha != 7 || !TapEnemy(host))
+				host.Step();
+		}
+		return host.App.gamPha != 34;
+	}
+
+	// A value the game keeps in two shorts (sint_get): low word unsigned, high word signed.
+	public static int Pair(short[] v, int idx) => (v[idx] & 0xffff) + v[idx + 1] * 0x10000;
 }

@@ -162,6 +162,80 @@ public class TitleTests : IDisposable
 		Assert.NotEqual(-1, App.logo_cnt);	// the title starts over, its menu closed
 	}
 
+	// New game at Normal difficulty, on to the field (phase 13).
+	void StartNewGame()
+	{
+		Play.ChooseTitleItem(host, 0);
+		host.Run(20);
+		host.Tap(356, 421);		// Normal, under the cursor
+		Assert.True(Play.RunUntil(host, 13, 300));
+		host.Run(20);
+	}
+
+	// A tap beside the player walks there; stopping makes the quick save (record 5).
+	int[] WalkRight()
+	{
+		int[] from = { App.gchr_x[App.plyIdx], App.gchr_y[App.plyIdx] };
+		host.Tap(600, 320);
+		host.Run(30);
+		int[] to = { App.gchr_x[App.plyIdx], App.gchr_y[App.plyIdx] };
+		Assert.NotEqual(from, to);
+		return to;
+	}
+
+	// The game started again on the same storage, at the title menu.
+	Host Restart()
+	{
+		Host again = new Host(save);
+		Assert.True(Play.RunUntil(again, 7, 1500));
+		again.Run(30);
+		return again;
+	}
+
+	[Fact]
+	public void ContinueResumesFromTheQuickSave()
+	{
+		StartNewGame();
+		int[] walked = WalkRight();
+		Assert.True(File.Exists(Path.Combine(save, "mem", "savedata5")));
+		Host again = Restart();
+		Assert.Equal(1, again.App.selNum);		// the cursor starts on Continue
+		Play.ChooseTitleItem(again, 1);
+		Assert.True(Play.RunUntil(again, 13, 300));
+		again.Run(20);
+		Assert.Equal(walked, new int[] { again.App.gchr_x[again.App.plyIdx], again.App.gchr_y[again.App.plyIdx] });
+		Assert.Equal(1, again.App.scr_flg[140]);	// Normal
+	}
+
+	[Fact]
+	public void LoadFromTheTitleLoadsTheChosenFile()
+	{
+		StartNewGame();
+		int[] start = { App.gchr_x[App.plyIdx], App.gchr_y[App.plyIdx] };
+		host.Tap(900, 60);		// the save button on the field
+		host.Run(20);
+		host.Tap(480, 455);		// File 1: Save
+		host.Run(10);
+		host.Tap(666, 363);		// Yes
+		host.Run(30);
+		Assert.True(File.Exists(Path.Combine(save, "mem", "savedata2")));
+		host.Key(KeyCode.Escape);
+		host.Run(20);
+		host.Key(KeyCode.Escape);
+		host.Run(20);
+		WalkRight();		// the quick save is elsewhere now
+		Host again = Restart();
+		Play.ChooseTitleItem(again, 2);
+		Assert.True(Play.RunUntil(again, 21, 30));
+		again.Run(10);
+		again.Tap(480, 455);		// File 1: Load
+		again.Run(5);
+		again.Tap(666, 363);		// Yes
+		Assert.True(Play.RunUntil(again, 13, 300));
+		again.Run(20);
+		Assert.Equal(start, new int[] { again.App.gchr_x[again.App.plyIdx], again.App.gchr_y[again.App.plyIdx] });
+	}
+
 	[Fact]
 	public void BackKeyAsksToQuitNoReturnsYesQuits()
 	{

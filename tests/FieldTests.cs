@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using Xunit;
+
+// A new game from the program's start, and the first map (field 0, place 0) walked through the
+// player's host loop. The hero starts on cell (12, 12); a villager stands on (9, 12), a chest on
+// (12, 9), and the square on (16, 16) leads to the east field (place 1). Cells are 60 pixels; a
+// tap on a cell walks the hero there, or up to the character tapped on, whose event then starts.
+public class FieldTests : IDisposable
+{
+	readonly string save = Play.NewSaveFolder();
+	readonly Host host;
+
+	public FieldTests()
+	{
+		host = new Host(save);
+		Play.FirstRunToTitle(host);
+		host.Run(30);
+		Assert.True(Play.NewGameToField(host));
+		host.Run(10);
+	}
+
+	public void Dispose()
+	{
+		if (Directory.Exists(save))
+			Directory.Delete(save, true);
+	}
+
+	gameSystem.GameLib App => host.App;
+
+	int HeroX => App.gchr_x[App.plyIdx];
+	int HeroY => App.gchr_y[App.plyIdx];
+
+	// Taps the middle of map cell (cx, cy) where it is on the screen, and lets the hero walk.
+	void TapCell(int cx, int cy, int frames = 40)
+	{
+		host.Tap(cx * 60 + 30 - App.scr_x, cy * 60 + 30 - App.scr_y);
+		host.Run(frames);
+	}
+
+	// The first tap shows the rest of the page, the next one closes the message.
+	void CloseMessage()
+	{
+		host.Tap(480, 500);
+		host.Run(10);
+		host.Tap(480, 500);
+		host.Run(10);
+	}
+
+	[Fact]
+	public void NewGameStartsOnTheFirstMapAndTheHeroWalks()
+	{
+		Assert.Equal(13, App.gamPha);
+		Assert.Equal(1, App.scr_flg[140]);		// Normal, as chosen
+		Assert.Equal(0, App.mapNum);
+		Assert.Equal(0, App.scr_hensu[269]);	// the hero leads the party
+		Assert.Equal(720, HeroX);
+		Assert.Equal(720, HeroY);
+
+		TapCell(14, 12);						// two cells east
+		Assert.Equal(840, HeroX);
+		Assert.Equal(720, HeroY);
+		Assert.Equal(13, App.gamPha);
+	}
+
+	[Fact]
+	public void TheVillagerSaysHisLine()
+	{
+		TapCell(9, 12);
+		Assert.Equal("Hello. There is a chest to the north.", App.scr_msg[0]);
+		Assert.Equal(1, App.scr_flg[200]);		// his event marks him talked to
+
+		CloseMessage();
+		Assert.Equal(0, App.scr_hensu[3]);		// the event is over: the hero is free again
+		Assert.Equal(0, App.scr_flg[36]);
+		Assert.Equal(-1, App.scr_msg_idx);
+	}
+
+	[Fact]
+	public void TheChestGivesItsGoldOnce()
+	{
+		int gold = Play.Pair(App.scr_hensu, 308);
+		TapCell(12, 9);
+		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
+		Assert.Equal(1, App.scr_hensu[319] & 1);	// field 0's first chest is marked opened
+		Assert.Equal(57, App.gchr_image_num[4]);	// and shown open
+		CloseMessage();
+
+		TapCell(12, 9);							// the open chest again: nothing more
+		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
+	}
+
+	[Fact]
+	public void TheSquareLeadsToTheEastField()
+	{
+		TapCell(16, 16, 0);
+		Assert.True(Play.RunUntil(host, 11, 100));
+		Assert.True(Play.RunUntil(host, 13, 100));
+		host.Run(10);							// the map's script makes its characters
+		Assert.Equal(1, App.mapNum);
+		Assert.Equal(0, App.scr_hensu[299]);
+		Assert.Equal(1, App.scr_hensu[300]);
+		Assert.Equal(1, App.scr_hensu[260]);	// its name, "East field"
+		Assert.Equal(1200, HeroX);				// on the square's target, (20, 14)
+		Assert.Equal(840, HeroY);
+	}
+}
