@@ -249,11 +249,11 @@ public class GameSys
 		route_last_x = route_last_y = -1;
 	}
 
-	// Breadth-first search over the tiles from (sx,sy) towards (gx,gy). The route ends at the goal
-	// or, when it cannot be reached, at the reachable tile nearest to it; a character to talk to
-	// next to that tile is stepped towards last. Returns the point next_map_posi_get gives: the
-	// goal in pixels, the end negated when the goal is a wall (no marker), or -1 when the player
-	// can go nowhere.
+	// Breadth-first search over the tiles from (sx,sy) towards (gx,gy), round the characters. The
+	// route ends at the goal or, when it cannot be reached, at the reachable tile nearest to it; a
+	// character to talk to next to that tile is stepped towards last. Returns the point
+	// next_map_posi_get gives: the goal in pixels, the end negated when the goal is a wall (no
+	// marker), or -1 when the player can go nowhere.
 	Pnt.Point2D route_search(gameSystem gs, gameSystem.GameLib app, int sx, int sy, int gx, int gy, int chr_idx)
 	{
 		int w = app.map_size_x;
@@ -298,7 +298,10 @@ public class GameSys
 					continue;
 				}
 				n = ny * w + nx;
-				if (prev[n] != -1 || !route_step_chk(gs, app, cx, cy, nx, ny)) {
+				// A character standing on a tile (as a tap finds it) is gone round; the one to
+				// talk to is stepped towards last.
+				if (prev[n] != -1 || !route_step_chk(gs, app, cx, cy, nx, ny)
+					|| gs.chr_hit_chk(app, app.plyIdx, (short)(nx * CEL), (short)(ny * CEL), 0) >= 0) {
 					continue;
 				}
 				prev[n] = c;

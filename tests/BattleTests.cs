@@ -5,8 +5,8 @@ using Xunit;
 // Battles from a random encounter on the first map, run from the program's start through the
 // player's host loop. The map's encounter file (mp00_0_emy) has no encounters around the start,
 // slimes and bats (group 0) up to x 22 and wolves (group 1) from x 23 on; the first encounter
-// comes after 38 steps at the least. A level 1 hero beats any group 0 and falls to the
-// first wolf's bite, whatever the random numbers.
+// comes after 38 steps at the least. Whatever the random numbers, a level 1 hero beats any
+// group 0 and falls to the wolves (a bite takes more than the hero's 56 HP).
 public class BattleTests : IDisposable
 {
 	readonly string save = Play.NewSaveFolder();
@@ -18,7 +18,6 @@ public class BattleTests : IDisposable
 		Play.FirstRunToTitle(host);
 		host.Run(30);
 		Assert.True(Play.NewGameToField(host));
-		App.scr_flg[139] = 1; // TEMP
 		host.Run(30);
 	}
 

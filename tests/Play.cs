@@ -194,4 +194,29 @@ public static class Play
 
 	// A value the game keeps in two shorts (sint_get): low word unsigned, high word signed.
 	public static int Pair(short[] v, int idx) => (v[idx] & 0xffff) + v[idx + 1] * 0x10000;
+
+	// Field menu steps (MenuTests).
+
+	// On the field (phase 13), standing still: the menu button (soft key 1, right edge) opens the
+	// field main menu; false if it did not open.
+	public static bool OpenFieldMenu(Host host)
+	{
+		host.Tap(900, 360);
+		host.Run(10);
+		return host.App.mnuFlg != 0 && host.App.menu_act_time == 0;
+	}
+
+	// In the field main menu: the row's icon (touch key 14 + row; 0 status, 1 tactics, 2 items,
+	// 3 skills, 4 quests, 5 help, 6 equipment, 7 customise, 8 monster book, 9 shop, 10 system,
+	// 11 combination skills): the first tap moves the cursor there, the second opens it.
+	public static void OpenMenuRow(Host host, int row)
+	{
+		if (host.App.selMnu != row)
+		{
+			TapKey(host, 14 + row);
+			host.Run(2);
+		}
+		TapKey(host, 14 + row);
+		host.Run(10);
+	}
 }
