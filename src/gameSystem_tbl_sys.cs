@@ -4,8 +4,9 @@ using System.Text;
 using UnityEngine;
 
 public partial class gameSystem {
-	// Achievements (trophy_tbl rows): 0x12 every chest opened.
-	string[] achievement_id_tbl = new string[] {"achievement_chests"};
+	// Achievements (trophy_tbl rows): 0x12 every chest opened, 17 the twelve side quests (flags
+	// 520-531) done, 0x13 a weapon customised to level 999.
+	string[] achievement_id_tbl = new string[] {"achievement_chests", "achievement_quests", "achievement_weapon"};
 	int[][] analytics_item_send_idx_tbl = new int[1][];
 	string analytics_privacy_url = "https://www.example.com/privacy/";
 	string[] analytics_qes_msg_str = new string[] {"ゲーム改善へのご協力のお願い", "匿名のプレイ情報を送ってもよろしいですか？", "個人情報は送りません。", "ご協力ありがとうございます。", "プライバシーポリシー："};
@@ -149,6 +150,8 @@ public partial class gameSystem {
 	string[] e_ask_str2 = new string[] {"Yes", "No"};
 	string[][] e_notify_achievement_tbl = new string[][] {
 		new string[] {"Treasure hunter", "You opened every chest."},
+		new string[] {"Quest master", "You finished every side quest."},
+		new string[] {"Master smith", "A weapon reached level 999."},
 	};
 	// Per option (opt_dat_idx): the names of its values.
 	static string[][] e_opt_dat_str = new string[][] {
@@ -369,10 +372,10 @@ public partial class gameSystem {
 	// Per character: level, the three element slots (-1 empty), weapon, armour and accessory
 	// (-1 none), then seven starting skills (-1 none).
 	static short[][] ini_ply_data = new short[][] {
-		new short[] {1, 0, -1, -1, -1, -1, -1, 0, -1, -1, -1, -1, -1, -1},
-		new short[] {1, 1, -1, -1, -1, -1, -1, 10, -1, -1, -1, -1, -1, -1},
-		new short[] {1, 2, -1, -1, -1, -1, -1, 20, -1, -1, -1, -1, -1, -1},
-		new short[] {1, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 0, -1, -1, 60, 180, -1, 0, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 1, -1, -1, 90, 180, -1, 10, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 2, -1, -1, 120, 180, -1, 20, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 3, -1, -1, 150, 180, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 4, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
@@ -390,6 +393,8 @@ public partial class gameSystem {
 	int[][] mov_efe_tbl = new int[1][];
 	string[][] notify_achievement_tbl = new string[][] {
 		new string[] {"宝探しの名人", "すべての宝箱を開けた。"},
+		new string[] {"依頼の達人", "すべての依頼を果たした。"},
+		new string[] {"鍛冶の名人", "武器がレベル999になった。"},
 	};
 	string now_ply_motion_name2 = "";
 	string ns_msg_null = "";
@@ -450,7 +455,7 @@ public partial class gameSystem {
 	short[] title_new_ptn = new short[] {0, 0, 600, 200};
 	// Achievements: kind (0), number; ends with -1.
 	int[][] trophy_tbl = new int[][] {
-		new int[] {0, 0x12},
+		new int[] {0, 0x12}, new int[] {0, 17}, new int[] {0, 0x13},
 		new int[] {-1, -1},
 	};
 	string[] zwrite_tbl = new string[] {"ZWrite Off", "ZWrite On"};

@@ -219,4 +219,18 @@ public static class Play
 		TapKey(host, 14 + row);
 		host.Run(10);
 	}
+
+	// World steps (WorldTests).
+
+	// On the field: taps the middle of map cell (cx, cy) where it is on the screen (60-pixel
+	// cells) and runs the given frames.
+	public static void TapCell(Host host, int cx, int cy, int frames = 40)
+	{
+		host.Tap(cx * 60 + 30 - host.App.scr_x, cy * 60 + 30 - host.App.scr_y);
+		host.Run(frames);
+	}
+
+	// A field of the game's own (gameSystem's private state, such as the notice or ad flags).
+	public static object Field(Host host, string name) =>
+		typeof(gameSystem).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).GetValue(host.Game);
 }

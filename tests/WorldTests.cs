@@ -1,17 +1,20 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The field's features beyond walking, the world map, achievements and ads, from the program's
+// start: a new game on the first map (field 0, place 0), the hero on cell (12, 12), a villager on
+// (9, 12), a chest on (12, 9), the square on (16, 16) to the east field (place 1), whose chest
+// stands on (27, 14). Field 0 loops: a hero within 600 pixels of an edge is moved to the other
+// side (20 cells across).
 public class WorldTests : IDisposable
 {
 	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
-	readonly ITestOutputHelper o;
 
-	public WorldTests(ITestOutputHelper o)
+	public WorldTests()
 	{
-		this.o = o;
 		host = new Host(save);
 		Play.FirstRunToTitle(host);
 		host.Run(30);
@@ -27,63 +30,168 @@ public class WorldTests : IDisposable
 
 	gameSystem.GameLib App => host.App;
 
-	void TapCell(int cx, int cy, int frames = 40)
-	{
-		host.Tap(cx * 60 + 30 - App.scr_x, cy * 60 + 30 - App.scr_y);
-		host.Run(frames);
-	}
-	string Pos => $"({App.gchr_x[App.plyIdx]},{App.gchr_y[App.plyIdx]}) pha {App.gamPha} map {App.mapNum}";
+	int HeroX => App.gchr_x[App.plyIdx];
+	int HeroY => App.gchr_y[App.plyIdx];
 
-	[Fact]
-	public void ProbeWarp()
-	{
-		TapCell(12, 10);
-		o.WriteLine(Pos);
-		var gs = typeof(gameSystem).GetField("GSYS", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		System.Func<string, object> F = n => gs.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).GetValue(gs);
-		o.WriteLine($"scr {App.scr_x},{App.scr_y} now {App.scr_now_x},{App.scr_now_y} view {App.view_x},{App.view_y}");
-		host.Tap(16 * 60 + 30 - App.scr_x, 16 * 60 + 30 - App.scr_y);
-		for (int i = 0; i < 60; i++) { host.Run(1); o.WriteLine(Pos + $" next {App.ply_next_pos_x},{App.ply_next_pos_y} disp {App.ply_next_pos_disp_x},{App.ply_next_pos_disp_y} talk {App.ply_next_talk_id} route {F("route_pos")}/{F("route_cnt")} goal {F("route_gx")},{F("route_gy")} chr {F("route_chr")} last {F("route_last_x")},{F("route_last_y")}"); }
-	}
-
-	[Fact]
-	public void ProbeNpc()
-	{
-		TapCell(6, 12, 0);
-		var gs = typeof(gameSystem).GetField("GSYS", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		System.Func<string, object> F = n => gs.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).GetValue(gs);
-		for (int i = 0; i < 40; i++) { host.Run(1); o.WriteLine(Pos + $" next {App.ply_next_pos_x},{App.ply_next_pos_y} disp {App.ply_next_pos_disp_x},{App.ply_next_pos_disp_y} route {F("route_pos")}/{F("route_cnt")} goal {F("route_gx")},{F("route_gy")} s {F("route_sx")},{F("route_sy")} last {F("route_last_x")},{F("route_last_y")} scr {App.scr_x}"); }
-	}
-
-	[Fact]
-	public void ProbeTiles()
-	{
-		var g = host.Game;
-		o.WriteLine($"atrWlk1 {App.atrWlk[1]}");
-		for (int y = 8; y < 19; y++) { string l = ""; for (int x = 5; x < 20; x++) l += $"{g.map_hit_get(App, App.plyIdx, x, y)}/{App.map_dat_height[x][y]} "; o.WriteLine(l); }
-		for (int i = 0; i < App.eveChrCnt; i++) o.WriteLine($"chr {i} flg {App.gchr_flg[i]} at {App.gchr_x[i]},{App.gchr_y[i]} type {App.gchr_char_type[i]} move {App.gchr_move_type[i]} img {App.gchr_image_num[i]}");
-		for (int i = 0; i < App.worp_chr_cnt; i++) o.WriteLine($"worp {i} flg {App.worp_flg[i]} at {App.worp_x[i]},{App.worp_y[i]}");
-	}
-
+	// The mini map (top left) is a button: it opens the whole map, and a tap anywhere closes it.
 	[Fact]
 	public void TheMiniMapOpensTheWholeMap()
 	{
 		long[] mini = Play.KeyArea(14);
 		Assert.NotNull(mini);
+		Assert.True(mini[2] < 960);
 		Assert.Equal(0, App.map_full_flg);
+
 		Assert.True(Play.TapKey(host, 14));
 		host.Run(5);
-		o.WriteLine($"full {App.map_full_flg} " + Pos);
-		long[] a = Play.KeyArea(14); o.WriteLine($"{a[0]},{a[1]},{a[2]},{a[3]}");
+		Assert.Equal(1, App.map_full_flg);
+		Assert.Equal(new long[] { 0, 0, 960, 640 }, Play.KeyArea(14));
+
 		Assert.True(Play.TapKey(host, 14));
 		host.Run(5);
-		o.WriteLine($"full {App.map_full_flg} " + Pos);
+		Assert.Equal(0, App.map_full_flg);
+		Assert.Equal(720, HeroX);				// the taps moved nobody
+		Assert.Equal(720, HeroY);
 	}
 
+	// Once the party has the map (flag 138, set by the story), the field shows the world map
+	// button; the map's Back button returns to the field.
 	[Fact]
-	public void Probe()
+	public void TheWorldMapButtonShowsTheWorldMap()
 	{
-		for (int k = 0; k < 64; k++) { var a = Play.KeyArea(k); if (a != null) o.WriteLine($"key {k}: {a[0]},{a[1]},{a[2]},{a[3]}"); }
-		o.WriteLine($"sys_save65={App.sys_save[65]} full={App.map_full_flg} mapsize={App.map_size_x} cel={App.map_cel_size} scr {App.scr_min_x},{App.scr_max_x}");
+		Assert.Null(Play.KeyArea(9));
+		App.scr_flg[138] = 1;
+		host.Run(5);
+
+		Assert.True(Play.TapKey(host, 9));
+		Assert.True(Play.RunUntil(host, 41, 100));
+		host.Run(10);
+		Assert.Equal("World Map", App.menu_title);
+
+		Assert.True(Play.TapKey(host, 8));
+		Assert.True(Play.RunUntil(host, 13, 100));
+		Assert.Equal(0, App.mapNum);
+		Assert.Equal(720, HeroX);
+	}
+
+	// While the view is zoomed (a scene's zoom effect), a tap on a cell eases the zoom back and
+	// keeps the cell (zoom_tx, zoom_ty); the hero walks there once the view is normal.
+	[Fact]
+	public void ATapWhileZoomedWalksThereWhenTheZoomIsBack()
+	{
+		host.Game.layer_zoom[1] = 1.5f;
+		host.Run(2);
+		// Cell (14, 12) where it is drawn at 1.5 times, round the screen's middle.
+		host.Tap((int)((14 * 60 + 30 - App.scr_x - 480) * 1.5f + 480), (int)((12 * 60 + 30 - App.scr_y - 320) * 1.5f + 320));
+		Assert.Equal(840, (int)Play.Field(host, "zoom_tx"));
+		Assert.Equal(720, (int)Play.Field(host, "zoom_ty"));
+		Assert.Equal(720, HeroX);
+
+		host.Run(40);
+		Assert.Equal(1f, host.Game.layer_zoom[1]);
+		Assert.Equal(-1, (int)Play.Field(host, "zoom_tx"));
+		Assert.Equal(840, HeroX);
+		Assert.Equal(720, HeroY);
+	}
+
+	// The heal button asks whether to heal the party with skills; Yes answers (here: everyone's HP
+	// is full already), and a tap closes the answer.
+	[Fact]
+	public void TheHealButtonAsksAndAnswers()
+	{
+		Assert.True(Play.TapKey(host, 17));
+		host.Run(5);
+		Assert.Equal(1, App.heal_auto_pha);		// the question, No (key 19) and Yes (key 18)
+		Assert.NotNull(Play.KeyArea(19));
+
+		Assert.True(Play.TapKey(host, 18));
+		host.Run(5);
+		Assert.Equal(3, App.heal_auto_pha);		// "The party's HP is already full!"
+
+		host.Tap(480, 320);
+		host.Run(5);
+		Assert.Equal(0, App.heal_auto_pha);
+		Assert.NotNull(Play.KeyArea(17));
+	}
+
+	// A tap beyond the villager: the route goes round him instead of stopping in front of him.
+	[Fact]
+	public void ARouteGoesRoundACharacter()
+	{
+		host.Tap(8 * 60 + 30 - App.scr_x, 12 * 60 + 30 - App.scr_y);
+		host.Run(90);
+		Assert.True(HeroX == 480 || HeroX == 480 + 1200, "hero x " + HeroX);	// (8, 12), or its twin past the loop
+		Assert.Equal(720, HeroY);
+		Assert.Equal(-1, App.scr_msg_idx);		// passing him starts no talk
+	}
+
+	// Every tap shows the touch effect (the blank model efe/touch), which ends by itself.
+	[Fact]
+	public void ATapShowsTheTouchEffect()
+	{
+		ParticleScript2 particles = GameObject.Find("Particle2").GetComponent<ParticleScript2>();
+		host.Tap(480, 600);
+		ParticleScript2.Particle touch = particles.particle_tbl.Find(p => p.res == "efe/touch");
+		Assert.NotNull(touch);
+		Assert.NotNull(touch.obj);
+
+		host.Run(20);
+		Assert.DoesNotContain(particles.particle_tbl, p => p.res == "efe/touch");
+		Assert.True(touch.obj == null);			// destroyed
+	}
+
+	// Opening both chests of field 0 earns the achievement: its bit in the game's own record
+	// (gc_save) and the notice, although the sign-in service answers not signed in.
+	[Fact]
+	public void OpeningEveryChestEarnsTheAchievement()
+	{
+		Play.TapCell(host, 12, 9);
+		host.Tap(480, 500);
+		host.Run(10);
+		host.Tap(480, 500);
+		host.Run(10);
+		Assert.Equal(0, App.scr_flg[172]);
+		Play.TapCell(host, 12, 12);
+		Play.TapCell(host, 16, 16, 0);
+		Assert.True(Play.RunUntil(host, 11, 100));
+		Assert.True(Play.RunUntil(host, 13, 100));
+		host.Run(10);
+		Play.TapCell(host, 24, 14);
+		Play.TapCell(host, 27, 14);
+
+		Assert.Equal(2, App.scr_hensu[1105]);	// chests opened
+		Assert.Equal(1, App.scr_flg[172]);
+		Assert.Equal(1 << 2, ((sbyte[])Play.Field(host, "game_center_save"))[0x12 / 8]);
+		byte[] record = File.ReadAllBytes(Path.Combine(save, "mem", "gc_save"));
+		Assert.Equal(16, record.Length);
+		Assert.Equal(1 << 2, record[0x12 / 8]);
+		Assert.NotEqual(0, (int)Play.Field(host, "notify_pha"));
+		Assert.Equal("Treasure hunter", Play.Field(host, "notify_draw_tit"));
+		Assert.False(SignInService.is_signed_in());
+	}
+
+	// With ads on (sys_save[72], set as the story goes on), going to another map asks for an
+	// interstitial ad; the stand-in shows none and pays no reward, and the map loads.
+	[Fact]
+	public void AnAdBetweenMapsPaysNothingAndTheGameGoesOn()
+	{
+		App.sys_save[72] = 1;
+		int points = Play.Pair(App.kakin_hensu, 0);
+		int asked = ChartboostMain.GetInstance().interstitial_req;
+
+		Play.TapCell(host, 16, 16, 0);
+		Assert.True(Play.RunUntil(host, 12, 100));
+		host.Run(1);
+		Assert.Equal(1, (int)Play.Field(host, "admob_show_interstitial_flg"));
+		Assert.True(Play.RunUntil(host, 13, 100));
+		host.Run(10);
+
+		Assert.True(ChartboostMain.GetInstance().interstitial_req > asked);
+		Assert.Equal(0, (int)Play.Field(host, "admob_show_interstitial_flg"));
+		Assert.Equal(-1, (int)Play.Field(host, "get_ad_item_no"));
+		Assert.Equal(points, Play.Pair(App.kakin_hensu, 0));
+		Assert.False(ChartboostMain.GetInstance().banner_shown);
+		Assert.Equal(1, App.mapNum);
+		Assert.Equal(1200, HeroX);
 	}
 }
