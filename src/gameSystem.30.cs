@@ -82,9 +82,9 @@ public partial class gameSystem : MonoBehaviour {
 		// This block runs only when title_jump is zero. When title_jump is set, the balance header
 		// and the early return are skipped and the menu body is drawn directly.
 		if( app.title_jump==0 ){
-			if( app.selSys==0 && app.sys_save[12]!=0 ){
+			if( app.selSys==0 && app.sys_save[47]!=0 ){
 				// The header window is drawn only on the top menu after its notice has been passed
-				// (sys_save[12] nonzero). Of the shop states, only the top level (kakin_shop_flg 0
+				// (sys_save[47] nonzero). Of the shop states, only the top level (kakin_shop_flg 0
 				// with mnuFlg 0) and the lottery before a kind is chosen (kakin_shop_flg 1 with
 				// kakin_gatya_flg 0) get it.
 				if( (app.kakin_shop_flg==0 && app.mnuFlg==0) || (app.kakin_shop_flg==1 && app.kakin_gatya_flg==0) ){
@@ -127,10 +127,10 @@ public partial class gameSystem : MonoBehaviour {
 				return;
 			}
 		}
-		// selSys 0 is the top menu. Until sys_save[12] becomes nonzero, a notice with a single OK
+		// selSys 0 is the top menu. Until sys_save[47] becomes nonzero, a notice with a single OK
 		// box is shown in place of the menu rows.
 		if( app.selSys==0 ){
-			if( app.sys_save[12]==0 ){
+			if( app.sys_save[47]==0 ){
 				__setColor( app , 0xFFFFFF );
 				setShadowColor( app , 0 );
 				if( japan ){

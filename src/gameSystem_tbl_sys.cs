@@ -7,7 +7,10 @@ public partial class gameSystem {
 	// Achievements (trophy_tbl rows): 0x12 every chest opened, 17 the twelve side quests (flags
 	// 520-531) done, 0x13 a weapon customised to level 999.
 	string[] achievement_id_tbl = new string[] {"achievement_chests", "achievement_quests", "achievement_weapon"};
-	int[][] analytics_item_send_idx_tbl = new int[1][];
+	// Premium shop items counted for analytics: item, divisor, event (analytics_send_str); -1 ends.
+	int[][] analytics_item_send_idx_tbl = new int[][] {
+		new int[] {319, 1, 85}, new int[] {339, 1, 86}, new int[] {340, 1, 87}, new int[] {-1, 0, -1},
+	};
 	string analytics_privacy_url = "https://www.example.com/privacy/";
 	string[] analytics_qes_msg_str = new string[] {"ゲーム改善へのご協力のお願い", "匿名のプレイ情報を送ってもよろしいですか？", "個人情報は送りません。", "ご協力ありがとうございます。", "プライバシーポリシー："};
 	string[] analytics_qes_str = new string[] {"送らない", "送る"};
@@ -418,7 +421,17 @@ public partial class gameSystem {
 		new string[] {"固定", "自由"}, new string[] {"初期化"},
 	};
 	int[] point_add_num = new int[] {100};
-	string[][] prologue2_str = new string[1][];
+	// The story scroll (phase 43): per line, the colour (col_tbl index, as text) and the line.
+	string[][] prologue2_str = new string[][] {
+		new string[] {"0", "Long ago, a shadow fell over the kingdom."},
+		new string[] {"0", "A young hero set out from a quiet field,"},
+		new string[] {"0", "crossed the wide lands and found friends."},
+		new string[] {"0", ""},
+		new string[] {"4", "Together they stood against the dark,"},
+		new string[] {"4", "and the light came back to the land."},
+		new string[] {"0", ""},
+		new string[] {"0", "This is their story."},
+	};
 	string[] properties_tbl = new string[] {"_Color (\"Color\", Color) = (1,1,1,1)"};
 	static string[] quest_name_tbl = new string[] {
 		"第１話", "第２話", "第３話", "第４話", "第５話", "第６話", "第７話", "第８話",

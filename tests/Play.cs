@@ -233,4 +233,54 @@ public static class Play
 	// A field of the game's own (gameSystem's private state, such as the notice or ad flags).
 	public static object Field(Host host, string name) =>
 		typeof(gameSystem).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).GetValue(host.Game);
+
+	// Event steps (EventTests).
+
+	// On the field: taps the character on map cell (cx, cy); the hero walks up to it and its event
+	// starts. False if no event has started within max frames.
+	public static bool Talk(Host host, int cx, int cy, int max = 150)
+	{
+		TapCell(host, cx, cy, 0);
+		for (int i = 0; i < max && host.App.scr_flg[36] == 0; i++)
+			host.Step();
+		host.Run(10);
+		return host.App.scr_flg[36] != 0;
+	}
+
+	// A message page: a tap shows the rest of it, the next one turns to the next page or ends the
+	// message; taps go on (at most 4) until the page has changed (a tap can fall in the frames when
+	// the game takes no keys).
+	public static void Page(Host host)
+	{
+		gameSystem.GameLib app = host.App;
+		string page = app.scr_msg_idx + "/" + app.scr_msg_wait + "/" + app.scr_msg[0] + app.scr_msg[1] + app.scr_msg[2];
+		for (int i = 0; i < 4 && page == app.scr_msg_idx + "/" + app.scr_msg_wait + "/" + app.scr_msg[0] + app.scr_msg[1] + app.scr_msg[2]; i++)
+		{
+			host.Tap(480, 500);
+			host.Run(10);
+		}
+	}
+
+	// A message's choice (option 0 the first row, touch key 14 + option): the first tap on a row
+	// other than the marked one only moves the mark, the next takes it; then the answer's page.
+	public static void Answer(Host host, int option)
+	{
+		for (int i = 0; i < 2 && host.App.scr_msg_wait == 2 && host.App.scr_msg_sel_wait == 0; i++)
+		{
+			TapKey(host, 14 + option);
+			host.Run(2);
+		}
+		host.Run(30);
+	}
+
+	// The game's language: the static gameSystem.japan (false, English, unless a test asks).
+	public static void Japanese(bool on) =>
+		typeof(gameSystem).GetField("japan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, on);
+
+	// A field of the game's shared draw state (gameSystem.shared_data: bgm_no, ...).
+	public static object Shared(Host host, string name)
+	{
+		object shared = Field(host, "shared_data");
+		return shared.GetType().GetField(name).GetValue(shared);
+	}
 }
