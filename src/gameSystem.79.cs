@@ -597,7 +597,7 @@ public partial class gameSystem
                     app.takara_num++;
                     app.emy_taru_iwa_flg = true;
                 }
-                else if ((app.monster_dat_tbl[a2][7] & 0x4000) != 0 && app.btl_short_cut_num < 16)
+                else if ((app.monster_dat_tbl[a2][21] & 0x4000) != 0 && app.btl_short_cut_num < 16)
                 {
                     btl_obj_animation_req(8 + (app.btl_chr_max - 1 - app.btl_ply_max), emy_anime_name_tbl[0x02], 0, 0);
                     obj_ani_end_set(app, 8 + (app.btl_chr_max - 1 - app.btl_ply_max), emy_anime_name_tbl[0]);

@@ -411,6 +411,8 @@ public partial class gameSystem {
 			app.have_item_list_max = 0;
 			btl_item_list_set(app, 60, 1, KEY_DIR_25);
 			app.selGrp = 0;
+			// 戦闘のアイテムはグループ一つ（menu_item_ctrl のグループ選択がコマンドの番号を読まないように）
+			sel_ctrl_init(app, 1, 0, 1);
 			app.itemIdx = 0;
 			app.itemIdxSta = 0;
 			app.selSys = 0;

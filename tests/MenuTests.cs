@@ -420,12 +420,12 @@ public class MenuTests : IDisposable
 		Join(1);
 		App.scr_hensu[21] = 60;		// the story far enough on
 		OpenRow(11);
-		Key(19);				// the first empty slot: the hero's spells
-		Key(19);				// Fire: Beth's spells that go with it
+		Key(19);				// the first empty slot: the hero's spells (Mend, Fire)
+		Choose(20);				// Fire: Beth's spells that go with it
 		Key(19);				// Heal
 		Key(16);				// make it
-		Assert.Equal(1 << 12 | (1 + 1), App.scr_hensu[3050]);	// Blaze, with Beth
-		Assert.Equal(0 << 8 | 10, App.scr_hensu[3074]);		// from Fire and Heal
+		Assert.Equal(1 << 12 | (2 + 1), App.scr_hensu[3050]);	// Blaze, with Beth
+		Assert.Equal(1 << 8 | 10, App.scr_hensu[3074]);		// from Fire and Heal
 		Key(14);				// the notice
 		BackToField();
 	}

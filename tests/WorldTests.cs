@@ -114,6 +114,29 @@ public class WorldTests : IDisposable
 		Assert.NotNull(Play.KeyArea(17));
 	}
 
+	// A hurt hero: Yes heals him with his Mend (skill 0, 3 SP), cast again and again until he is
+	// well or his SP runs short (here: 10 HP to 31, 11 SP to 2); the answer is the heal's (2).
+	[Fact]
+	public void TheHealButtonHealsAHurtParty()
+	{
+		App.scr_hensu[394] = 10;				// HP 10 (low word; the high word at 1115 is 0)
+		int sp = App.scr_hensu[410];
+		Assert.True(Play.TapKey(host, 17));
+		host.Run(5);
+		Assert.Equal(1, App.heal_auto_pha);
+		Assert.True(Play.TapKey(host, 18));
+		host.Run(5);
+		Assert.Equal(2, App.heal_auto_pha);
+		Assert.True(App.scr_hensu[394] > 10);
+		Assert.Equal(0, App.scr_hensu[1115]);
+		Assert.True(App.scr_hensu[410] < sp);
+		Assert.True(App.scr_hensu[410] < 3);		// too little left for another Mend
+
+		host.Tap(480, 320);
+		host.Run(5);
+		Assert.Equal(0, App.heal_auto_pha);
+	}
+
 	// A tap beyond the villager: the route goes round him instead of stopping in front of him.
 	[Fact]
 	public void ARouteGoesRoundACharacter()
