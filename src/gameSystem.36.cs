@@ -60,6 +60,7 @@ public partial class gameSystem {
 		new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10}, new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10},
 		new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10}, new short[] {0, 1, 2, 1, 3, 4, 5, 4, 6, 7, 8, 7, 9, 10, 11, 10},
 	};
+	// Per image: its pattern row (chr_ptn_tbl; the airship 108 also uses row + 16) and sprite sheet.
 	short[][] chr_ptn_idx_tbl = new short[][] {
 		new short[] {0, 0}, new short[] {1, 0}, new short[] {2, 0}, new short[] {3, 0}, new short[] {4, 0}, new short[] {5, 0}, new short[] {6, 0}, new short[] {7, 0},
 		new short[] {8, 0}, new short[] {9, 0}, new short[] {10, 0}, new short[] {11, 0}, new short[] {12, 0}, new short[] {13, 0}, new short[] {14, 0}, new short[] {15, 0},
@@ -74,7 +75,7 @@ public partial class gameSystem {
 		new short[] {80, 0}, new short[] {81, 0}, new short[] {82, 0}, new short[] {83, 0}, new short[] {84, 0}, new short[] {85, 0}, new short[] {86, 0}, new short[] {87, 0},
 		new short[] {88, 0}, new short[] {89, 0}, new short[] {90, 0}, new short[] {91, 0}, new short[] {92, 0}, new short[] {93, 0}, new short[] {94, 0}, new short[] {95, 0},
 		new short[] {96, 0}, new short[] {97, 0}, new short[] {98, 0}, new short[] {99, 0}, new short[] {100, 0}, new short[] {101, 0}, new short[] {102, 0}, new short[] {103, 0},
-		new short[] {104, 0}, new short[] {105, 0}, new short[] {106, 0}, new short[] {107, 0}, new short[] {108, 0}, new short[] {109, 0}, new short[] {110, 0}, new short[] {111, 0},
+		new short[] {60, 0}, new short[] {105, 0}, new short[] {106, 0}, new short[] {61, 0}, new short[] {62, 0}, new short[] {109, 0}, new short[] {110, 0}, new short[] {111, 0},
 		new short[] {112, 0}, new short[] {113, 0}, new short[] {114, 0}, new short[] {115, 0}, new short[] {116, 0}, new short[] {117, 0}, new short[] {118, 0}, new short[] {119, 0},
 		new short[] {120, 0}, new short[] {121, 0}, new short[] {122, 0}, new short[] {123, 0}, new short[] {124, 0}, new short[] {125, 0}, new short[] {126, 0}, new short[] {127, 0},
 	};

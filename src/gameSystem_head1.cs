@@ -1368,6 +1368,7 @@ public partial class gameSystem
 					{
 						bool cancel = false;
 						int decide = 0;
+						app.kaiwa_time += app.kaiwa_time_add;
 						if (app.scr_msg_sel_wait == 0)
 						{
 							if ((app.mnuFlg & KEY_DIR_2) != 0)
@@ -1469,7 +1470,7 @@ public partial class gameSystem
 									}
 									// The first confirm only plays the sound and starts the delay.
 									// The branch is taken once the delay ends.
-									if (decide != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0L)
+									if (decide != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0L || app.kaiwa_sel_flg != 0)
 									{
 										app.scr_msg_sel_wait = KEY_DIR_1;
 									}

@@ -362,6 +362,135 @@ public class EventTests : IDisposable
 		Assert.Equal(1, Hensu(record, 90));
 		Assert.Equal(1, record[60]);
 	}
+
+	int HeroX => App.gchr_x[App.plyIdx] / 60;
+	int HeroY => App.gchr_y[App.plyIdx] / 60;
+
+	// Job 9: the harbour master (18, 15) gives the ship and the airship (flag 190): the ship waits on
+	// (19, 16), the airship on (20, 14), the lower cell of its landing place (20, 13)-(20, 14); a
+	// second landing place stands on (22, 15)-(22, 16).
+	void GetTheVessels()
+	{
+		Assert.True(Play.Talk(host, 18, 15));
+		Assert.Equal("Take my ship and my airship.", Line(0));
+		Play.Page(host);
+		host.Run(10);
+		AssertEventOver();
+		Assert.Equal(1, App.scr_flg[190]);
+		Assert.Equal(107, App.gchr_image_num[1]);
+		Assert.Equal(108, App.gchr_image_num[2]);
+		Assert.Equal(20 * 60, App.gchr_x[2]);
+		Assert.Equal(14 * 60, App.gchr_y[2]);
+	}
+
+	// Job 9: on a landing place the select button (touch key 10) boards the airship (event 28): the
+	// party walks into it and rises (flag 37 = 2); it flies over anything, and on the other landing
+	// place the button lands it (event 29): it is parked there (flag 58, scr_hensu[93/94]) and the
+	// party steps out.
+	[Fact]
+	public void TheAirshipBoardsFliesAndLands()
+	{
+		GetTheVessels();
+		Assert.Null(Play.KeyArea(10));
+		Play.TapCell(host, 20, 13, 60);
+		Assert.Equal(20, HeroX);
+		Assert.Equal(13, HeroY);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(30);
+		Assert.Equal(28, App.scr_hensu[3]);
+		Assert.Equal("The airship rises into the sky.", Line(0));
+		Assert.Equal(2, App.scr_flg[37]);
+		Assert.Equal(96, App.air_ship_ofy);
+		Assert.Equal(0, App.scr_flg[58]);
+		Play.Page(host);
+		host.Run(20);
+		AssertEventOver();
+		Assert.Equal(0, App.gchr_flg[2]);		// the airship is the party now
+		Assert.Equal(14, HeroY);
+
+		Play.TapCell(host, 22, 15, 80);			// two cells east, one south
+		Assert.Equal(22, HeroX);
+		Assert.Equal(15, HeroY);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(40);
+		Assert.Equal(29, App.scr_hensu[3]);
+		Assert.Equal("The airship has landed.", Line(0));
+		Play.Page(host);
+		host.Run(30);
+		AssertEventOver();
+		Assert.Equal(0, App.scr_flg[37]);
+		Assert.Equal(0, App.air_ship_ofy);
+		Assert.Equal(1, App.scr_flg[58]);
+		Assert.Equal(22 * 60, App.scr_hensu[93]);	// parked on the landing place's lower cell
+		Assert.Equal(16 * 60, App.scr_hensu[94]);
+		Assert.Equal(22 * 60, App.gchr_x[2]);
+		Assert.Equal(16 * 60, App.gchr_y[2]);
+		Assert.Equal(22, HeroX);				// and a step out of it
+		Assert.Equal(17, HeroY);
+	}
+
+	// Job 9: facing the ship, the select button starts its talk event: the party walks onto it and
+	// rides it (flag 37 = 1). This map has no sea to sail on; on land ahead the button takes the
+	// party ashore (event 27): the ship is parked where it stood (flag 54, scr_hensu[253/254]).
+	[Fact]
+	public void TheShipIsBoardedAndLeft()
+	{
+		GetTheVessels();
+		Play.TapCell(host, 19, 16, 60);			// up to the ship, facing it
+		Assert.Equal(19, HeroX);
+		Assert.Equal(15, HeroY);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(40);
+		Assert.Equal("You boarded the ship.", Line(0));
+		Assert.Equal(16, HeroY);
+		Assert.Equal(1, App.scr_flg[37]);
+		Play.Page(host);
+		host.Run(20);
+		AssertEventOver();
+		Assert.Equal(0, App.scr_flg[54]);
+		Assert.Equal(0, App.gchr_flg[1]);
+
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(40);
+		Assert.Equal(27, App.scr_hensu[3]);
+		Assert.Equal("You went ashore.", Line(0));
+		Play.Page(host);
+		host.Run(30);
+		AssertEventOver();
+		Assert.Equal(0, App.scr_flg[37]);
+		Assert.Equal(1, App.scr_flg[54]);
+		Assert.Equal(19 * 60, App.scr_hensu[253]);
+		Assert.Equal(16 * 60, App.scr_hensu[254]);
+		Assert.Equal(19 * 60, App.gchr_x[1]);
+		Assert.Equal(17, HeroY);				// a step onto land
+	}
+
+	// Job 9 and the timed choice (\T030, script code 84): the map maker (11, 11) asks, and with no
+	// answer the marked one (Yes) is taken once kaiwa_time reaches 270 (3 a frame); his map sets flag
+	// 138, which shows the world map button (touch key 9).
+	[Fact]
+	public void TheMapMakersTimedQuestionTakesYesAndGivesTheMap()
+	{
+		Assert.Null(Play.KeyArea(9));
+		Assert.True(Play.Talk(host, 11, 11));
+		Assert.Equal("I draw maps of the world.", Line(0));
+		Play.Page(host);
+		Assert.Equal(2, App.scr_msg_wait);
+		host.Run(60);
+		Assert.Equal(2, App.scr_msg_wait);		// still asking
+		host.Run(60);
+		Assert.Equal(0, App.scr_hensu[4]);
+		Assert.Equal("Here is your world map.", Line(0));
+		Assert.Equal(1, App.scr_flg[138]);
+		Play.Page(host);
+		host.Run(10);
+		AssertEventOver();
+
+		Assert.True(Play.TapKey(host, 9));
+		Assert.True(Play.RunUntil(host, 41, 100));
+		host.Run(10);
+		Assert.Equal("World Map", App.menu_title);
+	}
 }
 
 // Job 20: name input (message game kind 4) is the Japanese game's only (msg_game_ctrl runs it when

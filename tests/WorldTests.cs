@@ -217,4 +217,40 @@ public class WorldTests : IDisposable
 		Assert.Equal(1, App.mapNum);
 		Assert.Equal(1200, HeroX);
 	}
+
+	// The online shop's soft key label (4) reads "Leave", a label that means going back: the phone's
+	// Back key leaves the shop for the field menu instead of asking to quit the game.
+	[Fact]
+	public void TheBackKeyLeavesTheOnlineShop()
+	{
+		Assert.True(Play.OpenFieldMenu(host));
+		Play.OpenMenuRow(host, 9);
+		Assert.True(Play.TapKey(host, 14));		// the notice
+		host.Run(5);
+		Assert.Equal("Online Shop", App.menu_title);
+		Assert.Equal("Leave", App.soft_label[0]);
+
+		host.Key(KeyCode.Escape);
+		host.Run(10);
+		Assert.Equal(0, App.game_end_flg);
+		Assert.Equal(0x20, App.mnuFlg);			// the field menu
+	}
+
+	// The travel wing lists world map place i by map_str[i + 1]: the same name the world map gives it
+	// (mini_map_str), here place 0, the east field's way in.
+	[Fact]
+	public void TheTravelWingNamesThePlaceAsTheWorldMapDoes()
+	{
+		App.scr_flg[660 + 6] = 1;
+		Assert.True(Play.OpenFieldMenu(host));
+		Play.OpenMenuRow(host, 2);
+		Assert.True(Play.TapKey(host, 19));		// the travel wing
+		host.Run(10);
+		Assert.Equal("Travel wing", App.menu_title);
+		Assert.Equal(1, App.mnuMax);
+		Assert.Equal(0, App.shop_item_list[0]);
+		Assert.Equal("East field", App.menu_one_page_data[0]);
+		string[] worldNames = (string[])Play.Field(host, "e_mini_map_str");
+		Assert.Equal(worldNames[0], App.menu_one_page_data[0]);
+	}
 }
