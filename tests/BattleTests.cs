@@ -7,9 +7,8 @@ using Xunit;
 // slimes and bats (group 0) up to x 22 and wolves (group 1) from x 23 on; the first encounter
 // comes after 38 steps at the least. Whatever the random numbers, a level 1 hero beats any
 // group 0 and falls to the wolves (a bite takes more than the hero's 56 HP).
-public class BattleTests : IDisposable
+public class BattleTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public BattleTests()
@@ -19,12 +18,6 @@ public class BattleTests : IDisposable
 		host.Run(30);
 		Assert.True(Play.NewGameToField(host));
 		host.Run(30);
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
 	}
 
 	gameSystem.GameLib App => host.App;

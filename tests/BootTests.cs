@@ -5,32 +5,15 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The game runs from its start through the player's host loop, as `dotnet run --project player` does.
-public class BootTests : IDisposable
+public class BootTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
-	}
-
-	[Fact]
-	public void FirstRunSavesTheSystemRecord()
-	{
-		Host host = new Host(save);
-		host.Run(5);
-		string record = Path.Combine(save, "mem", "savedata0");
-		Assert.True(File.Exists(record));
-		Assert.Equal(256, new FileInfo(record).Length);
-	}
-
 	[Fact]
 	public void FirstRunDownloadsTheDataAndReachesTheTitleMenu()
 	{
 		Host host = new Host(save);
 		Play.FirstRunToTitle(host);
 		Assert.Equal(7, host.App.gamPha);
+		Assert.Equal(256, new FileInfo(Path.Combine(save, "mem", "savedata0")).Length);	// the system record
 		string[] data = Directory.GetFiles(save, "data0*.bin", SearchOption.AllDirectories);
 		Assert.Equal(4, data.Length);	// two files and their hashes
 	}

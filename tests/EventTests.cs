@@ -9,9 +9,8 @@ using Xunit;
 // the sage (14, 10), the innkeeper (16, 10), the king (17, 10), the captain (10, 10), the
 // shopkeeper (17, 13), the crate (17, 14), the scribe (10, 14), the arena master (10, 16), the
 // online shop's clerk (11, 17), the lottery man (13, 17), the bard (15, 17).
-public class EventTests : IDisposable
+public class EventTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public EventTests()
@@ -23,11 +22,10 @@ public class EventTests : IDisposable
 		host.Run(10);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Binding.test_points_bought = 0;
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
+		base.Dispose();
 	}
 
 	gameSystem.GameLib App => host.App;
@@ -495,9 +493,8 @@ public class EventTests : IDisposable
 
 // Job 20: name input (message game kind 4) is the Japanese game's only (msg_game_ctrl runs it when
 // japan); this game is played in Japanese (the script mstr_001).
-public class EventJapaneseTests : IDisposable
+public class EventJapaneseTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public EventJapaneseTests()
@@ -510,11 +507,10 @@ public class EventJapaneseTests : IDisposable
 		host.Run(10);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Play.Japanese(false);
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
+		base.Dispose();
 	}
 
 	gameSystem.GameLib App => host.App;

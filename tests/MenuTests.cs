@@ -7,9 +7,8 @@ using Xunit;
 
 // The field main menu's rows, each opened from a new game on the field (the hero alone, with his
 // bronze sword and cloth tunic) through the player's host loop, doing its work and closing.
-public class MenuTests : IDisposable
+public class MenuTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public MenuTests()
@@ -21,11 +20,10 @@ public class MenuTests : IDisposable
 		host.Run(20);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Binding.test_points_bought = 0;
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
+		base.Dispose();
 	}
 
 	gameSystem.GameLib App => host.App;

@@ -4,9 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The title menu's own jobs, each run from the program's start through the player's host loop.
-public class TitleTests : IDisposable
+public class TitleTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public TitleTests()
@@ -14,12 +13,6 @@ public class TitleTests : IDisposable
 		host = new Host(save);
 		Play.FirstRunToTitle(host);
 		host.Run(30);
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
 	}
 
 	gameSystem.GameLib App => host.App;

@@ -8,9 +8,8 @@ using Xunit;
 // (9, 12), a chest on (12, 9), the square on (16, 16) to the east field (place 1), whose chest
 // stands on (27, 14). Field 0 loops: a hero within 600 pixels of an edge is moved to the other
 // side (20 cells across).
-public class WorldTests : IDisposable
+public class WorldTests : GameTest
 {
-	readonly string save = Play.NewSaveFolder();
 	readonly Host host;
 
 	public WorldTests()
@@ -20,12 +19,6 @@ public class WorldTests : IDisposable
 		host.Run(30);
 		Assert.True(Play.NewGameToField(host));
 		host.Run(10);
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(save))
-			Directory.Delete(save, true);
 	}
 
 	gameSystem.GameLib App => host.App;
