@@ -107,17 +107,7 @@ public class GameSys
 		cobj_data_obj[idx] = null;
 		keep_read_fbx_name[idx] = "\0";
 
-		string bundle_name = Glb.Wk.game_system.get_data_bundle_name(name);
-		if (bundle_name != null && File.Exists(bundle_name)) {
-			AssetBundle bundle = AssetBundle.CreateFromFile(bundle_name);
-			if (bundle != null) {
-				res = bundle.Load(name, typeof(GameObject)) as GameObject;
-				bundle.Unload(false);
-			}
-		}
-		else {
-			res = Resources.Load(name, typeof(GameObject)) as GameObject;
-		}
+		res = sysFile.res_load(name, Glb.Wk.game_system.get_data_bundle_name(name), typeof(GameObject)) as GameObject;
 		gobj3d_tbl[idx] = res;
 		if (res != null) {
 			cobj_data_obj[idx] = (GameObject)Object.Instantiate(res);

@@ -51,21 +51,9 @@ namespace Slb
 			}
 		}
 
-		// From the bundle file when it is there, else from Resources.
 		static AudioClip clip_load(string name, string bundle_name)
 		{
-			AudioClip clip = null;
-			if (bundle_name != null && File.Exists(bundle_name)) {
-				AssetBundle bundle = AssetBundle.CreateFromFile(bundle_name);
-				if (bundle != null) {
-					clip = bundle.Load(name) as AudioClip;
-					bundle.Unload(false);
-				}
-			}
-			else {
-				clip = Resources.Load(name) as AudioClip;
-			}
-			return clip;
+			return sysFile.res_load(name, bundle_name, typeof(AudioClip)) as AudioClip;
 		}
 
 		static AudioClip slot_get(int no)

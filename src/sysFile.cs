@@ -30,21 +30,27 @@ public class sysFile
 
 	static TextAsset text_load(string name)
 	{
-		TextAsset txt = null;
 		string bundle_name = null;
 		if (Glb.Wk.game_system != null) {
 			bundle_name = Glb.Wk.game_system.get_data_bundle_name(name);
 		}
+		return res_load(name, bundle_name, typeof(TextAsset)) as TextAsset;
+	}
+
+	// From the bundle file when it is there, else from Resources.
+	public static Object res_load(string name, string bundle_name, System.Type type)
+	{
+		Object res = null;
 		if (bundle_name != null && File.Exists(bundle_name)) {
 			AssetBundle bundle = AssetBundle.CreateFromFile(bundle_name);
 			if (bundle != null) {
-				txt = bundle.Load(name, typeof(TextAsset)) as TextAsset;
+				res = bundle.Load(name, type);
 				bundle.Unload(false);
 			}
 		}
 		else {
-			txt = Resources.Load(name, typeof(TextAsset)) as TextAsset;
+			res = Resources.Load(name, type);
 		}
-		return txt;
+		return res;
 	}
 }
