@@ -82,7 +82,7 @@ public partial class gameSystem {
 	int flick_end_flg;
 	int[] flick_start_x = new int[] {-1};	// -1: no flick being tracked (flick_chk)
 	int[] flick_start_y = new int[] {-1};
-	int[] flick_time = new int[1];
+	int[] flick_time = new int[] {0};	// frames of the tracked flick, as flick_start_x/y
 	bool icade_active;
 	int icade_btn_num;
 	int icade_btn_num_trg;
@@ -145,7 +145,7 @@ public partial class gameSystem {
 		new int[]{ -1, 0, 0, 0, 0 },
 	};
 	int icade_not_flip_flg;
-	string[] icade_opt_btn_str = new string[1];
+	string[] icade_opt_btn_str = new string[] {"ボタン１", "ボタン２", "ボタン３", "ボタン４", "ボタン５", "ボタン６", "ボタン７", "ボタン８"};	// buttons 4-11
 	int icade_opt_chg_btn;
 	int icade_opt_chg_num;
 	sbyte[] icade_opt_idx_cnt = new sbyte[3];

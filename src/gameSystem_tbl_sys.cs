@@ -48,11 +48,26 @@ public partial class gameSystem {
 		new string[] {"game", "event90", ""}, new string[] {"game", "event91", ""}, new string[] {"game", "event92", ""},
 		new string[] {"game", "event93", ""},
 	};
-	int[][] anime_link_tbl2 = new int[1][];
+	// The second actor's linked effects (430 + row, as anime_link_tbl): two values, then effect,
+	// delay pairs, ended by -1. Nothing asks for the second actor here.
+	int[][] anime_link_tbl2 = new int[][] {
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+		new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1}, new int[] {0, 0, -1},
+	};
 	string[] ask_str2 = new string[] {"はい", "いいえ"};
 	string[] bind_tbl = new string[] {"", "Bind \"TexCoord\", texcoord"};
 	string[] blend_tbl = new string[] {"Blend SrcAlpha OneMinusSrcAlpha", "Blend SrcAlpha One"};
-	int[] boss_voi_tbl_idx = new int[1];
+	// (enemy, boss voice) pairs; no enemy here has a voice.
+	int[] boss_voi_tbl_idx = new int[] {-1, -1};
 	float[][] btl_chr_amb_light_col_tbl = new float[][] {
 		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
 		new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1}, new float[] {1, 1, 1, 1},
@@ -135,12 +150,14 @@ public partial class gameSystem {
 		400, 0, 64, 64,  400, 0, 64, 64,  400, 0, 64, 64,  400, 0, 64, 64,  400, 0, 64, 64,  400, 0, 64, 64,
 	};
 	int[][] bup_num_tbl = new int[9][];
-	int[] bup_pos_tbl = new int[1];
-	int[] cobj_ani_ed = new int[1];
-	bool[] cobj_ani_loop_flg = new bool[1];
-	int[] cobj_ani_st = new int[1];
-	int[] cobj_ani_stop = new int[1];
-	int[] cobj_ani_tim = new int[1];
+	// Per bust-up place (0 centre, 1 right, drawn mirrored, 2 left): the x of its centre.
+	int[] bup_pos_tbl = new int[] {480, 800, 160};
+	// Per 3D object slot (GameSys COBJ_MAX): its animation's end, loop, start, hold at end, time.
+	int[] cobj_ani_ed = new int[50];
+	bool[] cobj_ani_loop_flg = new bool[50];
+	int[] cobj_ani_st = new int[50];
+	int[] cobj_ani_stop = new int[50];
+	int[] cobj_ani_tim = new int[50];
 	string[] combine_tbl = new string[] {"Combine texture * primary", "Combine primary, texture * primary"};
 	string[] cull_tbl = new string[] {"Cull Back", "Cull Off"};
 	string[][] data_in_bundle_tbl = new string[][] {
@@ -393,7 +410,10 @@ public partial class gameSystem {
 	string[] lighting_tbl = new string[] {"Lighting Off", "Lighting On"};
 	int[] logo_cnt_tim = new int[] {60};
 	int[] logo_pha_chg = new int[] {5};
-	int[][] mov_efe_tbl = new int[1][];
+	// Effects placed by their target (pos_mov_efe_chk): effect, how (0-3); -1 none.
+	int[][] mov_efe_tbl = new int[][] {
+		new int[] {-1, 0},
+	};
 	string[][] notify_achievement_tbl = new string[][] {
 		new string[] {"宝探しの名人", "すべての宝箱を開けた。"},
 		new string[] {"依頼の達人", "すべての依頼を果たした。"},
@@ -403,7 +423,19 @@ public partial class gameSystem {
 	string ns_msg_null = "";
 	int[] num_keta_tbl = new int[] {0, 10, 100, 1000, 10000, 100000, 1000000, 10000000, 100000000, 1000000000};
 	string nums = "00000000";
-	int[][][] nuru_chk_tbl_base = new int[1][][];
+	// Per facing (0 right, 1 up, 2 left, 3 down, 4-7 diagonals), for cel_move_cnt 4: probe rows x, y,
+	// slide facing; row 0 one step ahead (fast moves), row 2 the slow probe; {-1, -1} ends, {-1, -2}
+	// tests the probe. No slide rows here.
+	int[][][] nuru_chk_tbl_base = new int[][][] {
+		new int[][] { new int[] {15, 0, 0}, new int[] {-1, -1, 0}, new int[] {0, 0, 0}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {0, -15, 1}, new int[] {-1, -1, 0}, new int[] {0, 0, 1}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {-15, 0, 2}, new int[] {-1, -1, 0}, new int[] {0, 0, 2}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {0, 15, 3}, new int[] {-1, -1, 0}, new int[] {0, 0, 3}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {15, -15, 4}, new int[] {-1, -1, 0}, new int[] {0, 0, 4}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {-15, -15, 5}, new int[] {-1, -1, 0}, new int[] {0, 0, 5}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {-15, 15, 6}, new int[] {-1, -1, 0}, new int[] {0, 0, 6}, new int[] {-1, -1, 0} },
+		new int[][] { new int[] {15, 15, 7}, new int[] {-1, -1, 0}, new int[] {0, 0, 7}, new int[] {-1, -1, 0} },
+	};
 	int[][] opt_chg_chk_tbl = new int[][] {
 		new int[] {6, 3, 0, 61},
 		new int[] {-1, -1, -1, -1},

@@ -104,8 +104,8 @@ public partial class gameSystem {
 	int efe_cam_time;
 	int end_cam_layer;
 	float field_of_view;
-	static sbyte[] file_cash_buff;
-	static int[] file_cash_buff_size = new int[1];
+	static sbyte[] file_cash_buff;	// any_buff itself once file_cash_set has read a file
+	static int[] file_cash_buff_size = new int[] {0};	// slot 0 only (file_cash_set)
 	int first_exec_flg;
 	int[] first_touch_pos_x = new int[3];
 	int[] first_touch_pos_y = new int[3];
@@ -216,7 +216,7 @@ public partial class gameSystem {
 	string now_ply_motion_name = "";
 	GameObject now_tag_obj;
 	Vector3 now_tag_pos;
-	int[][][] nuru_chk_tbl;
+	int[][][] nuru_chk_tbl;	// nuru_chk_tbl_base, set on entering a map (cel_move_cnt 4)
 	int old_ev_time;
 	int old_font_size;
 	long old_gpad_key;
@@ -254,7 +254,12 @@ public partial class gameSystem {
 	int search_fixpi = 12867;	// pi in the 4096 fixed point of _atan2
 	int sensor_data_in;
 	int show_interstitial_end_flg;
-	static int[] slot_param_mode_rnd_tbl = new int[1];
+	// Per weapon option type (1-24) a new weapon's slot may get: roll (0-255) below which it is
+	// taken, the first that passes (-1 never); used this weapon (work, reset per weapon).
+	static int[] slot_param_mode_rnd_tbl = new int[] {
+		11, 0, 21, 0, 32, 0, 43, 0, 53, 0, 64, 0, 75, 0, 85, 0, 96, 0, 107, 0, 117, 0, 128, 0,
+		139, 0, 149, 0, 160, 0, 171, 0, 181, 0, 192, 0, 203, 0, 213, 0, 224, 0, 235, 0, 245, 0, 256, 0,
+	};
 	int st_select_key;
 	int storage_mode;
 	int sys_height;
