@@ -9,27 +9,8 @@ using Xunit;
 // the sage (14, 10), the innkeeper (16, 10), the king (17, 10), the captain (10, 10), the
 // shopkeeper (17, 13), the crate (17, 14), the scribe (10, 14), the arena master (10, 16), the
 // online shop's clerk (11, 17), the lottery man (13, 17), the bard (15, 17).
-public class EventTests : GameTest
+public class EventTests : FieldTest
 {
-	readonly Host host;
-
-	public EventTests()
-	{
-		host = new Host(save);
-		Play.FirstRunToTitle(host);
-		host.Run(30);
-		Assert.True(Play.NewGameToField(host));
-		host.Run(10);
-	}
-
-	public override void Dispose()
-	{
-		Binding.test_points_bought = 0;
-		base.Dispose();
-	}
-
-	gameSystem.GameLib App => host.App;
-
 	string Line(int n) => App.a_msg[n].ToString();
 
 	string Record(int n) => Path.Combine(save, "mem", "savedata" + n);
@@ -493,27 +474,11 @@ public class EventTests : GameTest
 
 // Job 20: name input (message game kind 4) is the Japanese game's only (msg_game_ctrl runs it when
 // japan); this game is played in Japanese (the script mstr_001).
-public class EventJapaneseTests : GameTest
+public class EventJapaneseTests : FieldTest
 {
-	readonly Host host;
-
-	public EventJapaneseTests()
+	public EventJapaneseTests() : base(10, true)
 	{
-		Play.Japanese(true);
-		host = new Host(save);
-		Play.FirstRunToTitle(host);
-		host.Run(30);
-		Assert.True(Play.NewGameToField(host));
-		host.Run(10);
 	}
-
-	public override void Dispose()
-	{
-		Play.Japanese(false);
-		base.Dispose();
-	}
-
-	gameSystem.GameLib App => host.App;
 
 	void Key(int key, int frames = 2)
 	{

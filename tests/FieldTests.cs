@@ -6,21 +6,8 @@ using Xunit;
 // player's host loop. The hero starts on cell (12, 12); a villager stands on (9, 12), a chest on
 // (12, 9), and the square on (16, 16) leads to the east field (place 1). Cells are 60 pixels; a
 // tap on a cell walks the hero there, or up to the character tapped on, whose event then starts.
-public class FieldTests : GameTest
+public class FieldTests : FieldTest
 {
-	readonly Host host;
-
-	public FieldTests()
-	{
-		host = new Host(save);
-		Play.FirstRunToTitle(host);
-		host.Run(30);
-		Assert.True(Play.NewGameToField(host));
-		host.Run(10);
-	}
-
-	gameSystem.GameLib App => host.App;
-
 	int HeroX => App.gchr_x[App.plyIdx];
 	int HeroY => App.gchr_y[App.plyIdx];
 

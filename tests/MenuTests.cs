@@ -7,26 +7,11 @@ using Xunit;
 
 // The field main menu's rows, each opened from a new game on the field (the hero alone, with his
 // bronze sword and cloth tunic) through the player's host loop, doing its work and closing.
-public class MenuTests : GameTest
+public class MenuTests : FieldTest
 {
-	readonly Host host;
-
-	public MenuTests()
+	public MenuTests() : base(20)
 	{
-		host = new Host(save);
-		Play.FirstRunToTitle(host);
-		host.Run(30);
-		Assert.True(Play.NewGameToField(host));
-		host.Run(20);
 	}
-
-	public override void Dispose()
-	{
-		Binding.test_points_bought = 0;
-		base.Dispose();
-	}
-
-	gameSystem.GameLib App => host.App;
 
 	void Key(int key, int frames = 5)
 	{

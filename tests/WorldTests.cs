@@ -8,21 +8,8 @@ using Xunit;
 // (9, 12), a chest on (12, 9), the square on (16, 16) to the east field (place 1), whose chest
 // stands on (27, 14). Field 0 loops: a hero within 600 pixels of an edge is moved to the other
 // side (20 cells across).
-public class WorldTests : GameTest
+public class WorldTests : FieldTest
 {
-	readonly Host host;
-
-	public WorldTests()
-	{
-		host = new Host(save);
-		Play.FirstRunToTitle(host);
-		host.Run(30);
-		Assert.True(Play.NewGameToField(host));
-		host.Run(10);
-	}
-
-	gameSystem.GameLib App => host.App;
-
 	int HeroX => App.gchr_x[App.plyIdx];
 	int HeroY => App.gchr_y[App.plyIdx];
 
