@@ -426,7 +426,7 @@ public partial class gameSystem {
 		public string diaStr = "";
 		public string diaSubStr = "";
 		public int diaTim;
-		public string[] dia_sub_str = new string[2];
+		public string[] dia_sub_str = { "", "" };
 		public int dia_sub_str_col_num;
 		public int dialogFlg;
 		public int dialog_disp_flg;

@@ -95,21 +95,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void AHerbBoughtAtTheShopHealsInBattle()
 	{
-		Assert.True(Play.Talk(host, 17, 13));	// the shopkeeper: buy, the first row (herbs), one, yes
-		Play.Page(host);
-		Play.Answer(host, 0);
-		Assert.True(Play.TapKey(host, 14));
-		host.Run(5);
-		host.Tap(471, 366);
-		host.Run(5);
-		Assert.True(Play.TapKey(host, 15));
-		host.Run(5);
-		Assert.True(Play.TapKey(host, 14));
-		host.Run(5);
-		Assert.True(Play.TapKey(host, 8));
-		host.Run(20);
-		Play.Page(host);
-		host.Run(10);
+		Play.BuyAHerb(host);
 		Assert.Equal(1, App.scr_flg[661]);
 
 		App.scr_hensu[394] = 20;				// hurt: 20 of his 56 HP

@@ -119,6 +119,26 @@ public class MenuTests : FieldTest
 		Assert.Equal(0, App.mnuFlg);
 	}
 
+	// The first message box of a run: a herb bought right after a new game, used on the hero at
+	// full HP, is refused and kept.
+	[Fact]
+	public void AHerbOnAHeroAtFullHpIsRefusedAndKept()
+	{
+		Play.BuyAHerb(host);
+		int hp = Hp(0);
+		OpenRow(2);
+		Key(19);				// the herb
+		Key(14, 10);			// on the hero: "Already at max!"
+		Assert.NotEqual(0, App.dialogFlg);
+		Assert.Equal(hp, Hp(0));
+		Assert.Equal(1, App.scr_flg[660 + 1]);
+		host.Tap(480, 320);
+		host.Run(10);
+		Assert.Equal(0, App.dialogFlg);
+		Back();
+		BackToField();
+	}
+
 	[Fact]
 	public void ATravelWingFliesToATownAndIsUsedUp()
 	{
@@ -180,7 +200,6 @@ public class MenuTests : FieldTest
 	[Fact]
 	public void TheQuestLogListsTheStoryAndTheQuests()
 	{
-		App.scr_flg[400] = 1;		// the first story step
 		App.scr_flg[400 + 113] = 1;	// the first request
 		OpenRow(4);
 		Assert.Equal("Story", App.menu_title);
@@ -368,8 +387,10 @@ public class MenuTests : FieldTest
 		BackToField();
 	}
 
+	// Right after a new game: the text speed and the difficulty, whose change is reported with the
+	// story step.
 	[Fact]
-	public void OptionsFromTheMenuChangeTheTextSpeed()
+	public void OptionsFromTheMenuChangeTheTextSpeedAndTheDifficulty()
 	{
 		sbyte before = App.sys_save[6];
 		OpenRow(10);
@@ -381,7 +402,13 @@ public class MenuTests : FieldTest
 		host.Run(3);
 		host.Tap(650, 206);
 		host.Run(3);
+		host.Tap(200, 512);		// the difficulty
+		host.Run(3);
+		host.Tap(650, 512);
+		host.Run(3);
+		Assert.NotEqual(App.scr_flg[140], App.sys_save[25]);
 		Back();
+		Assert.Equal(App.sys_save[25], App.scr_flg[140]);
 		Assert.Equal(1 - before, App.sys_save[6]);
 		Assert.Equal(1 - before, (sbyte)File.ReadAllBytes(Path.Combine(save, "mem", "savedata0"))[6]);
 		BackToField();

@@ -195,6 +195,26 @@ public static class Play
 	// A value the game keeps in two shorts (sint_get): low word unsigned, high word signed.
 	public static int Pair(short[] v, int idx) => (v[idx] & 0xffff) + v[idx + 1] * 0x10000;
 
+	// On the first map: the shopkeeper (17, 13): buy, the first row (herbs), one, yes, and out.
+	public static void BuyAHerb(Host host)
+	{
+		Xunit.Assert.True(Talk(host, 17, 13));
+		Page(host);
+		Answer(host, 0);
+		Xunit.Assert.True(TapKey(host, 14));
+		host.Run(5);
+		host.Tap(471, 366);
+		host.Run(5);
+		Xunit.Assert.True(TapKey(host, 15));
+		host.Run(5);
+		Xunit.Assert.True(TapKey(host, 14));
+		host.Run(5);
+		Xunit.Assert.True(TapKey(host, 8));
+		host.Run(20);
+		Page(host);
+		host.Run(10);
+	}
+
 	// Field menu steps (MenuTests).
 
 	// On the field (phase 13), standing still: the menu button (soft key 1, right edge) opens the
