@@ -389,13 +389,13 @@ public partial class gameSystem {
 			"",
 		},
 	};
-	// Per character: level, the three element slots (-1 empty), weapon, armour and accessory
-	// (-1 none), then seven starting skills (-1 none).
+	// Per character: level, the three element slots (-1 empty), weapon (0x1000 + item: a weapon
+	// with its own record), armour and accessory (-1 none), then seven starting skills (-1 none).
 	static short[][] ini_ply_data = new short[][] {
-		new short[] {1, 0, -1, -1, 60, 180, -1, 0, 1, -1, -1, -1, -1, -1},
-		new short[] {1, 1, -1, -1, 90, 180, -1, 10, -1, -1, -1, -1, -1, -1},
-		new short[] {1, 2, -1, -1, 120, 180, -1, 20, -1, -1, -1, -1, -1, -1},
-		new short[] {1, 3, -1, -1, 150, 180, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 0, -1, -1, 0x1000 + 60, 180, -1, 0, 1, -1, -1, -1, -1, -1},
+		new short[] {1, 1, -1, -1, 0x1000 + 90, 180, -1, 10, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 2, -1, -1, 0x1000 + 120, 180, -1, 20, -1, -1, -1, -1, -1, -1},
+		new short[] {1, 3, -1, -1, 0x1000 + 150, 180, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 4, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {1, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},

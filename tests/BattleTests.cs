@@ -60,6 +60,7 @@ public class BattleTests : GameTest
 		for (int i = 0; i < 60 && App.btl_chr_sp[0] == sp; i++)
 			host.Step();
 		Assert.True(App.btl_chr_sp[0] < sp);
+		Assert.Equal("Fire", App.btl_msg_log_tbl);	// named as in the Magic menu
 
 		Assert.True(Play.FightByAttacking(host));
 		Assert.True(Play.RunUntil(host, 13, 100));

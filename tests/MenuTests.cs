@@ -222,6 +222,21 @@ public class MenuTests : FieldTest
 	}
 
 	[Fact]
+	public void TheStartingWeaponTakenOffGoesToTheBag()
+	{
+		OpenRow(6);
+		Key(14);				// the weapon slot
+		Key(14);				// take it off (the first row, under the cursor)
+		Assert.Equal(-1, App.scr_hensu[514]);
+		Assert.Equal(0, App.scr_hensu[1700] & 0xff);	// the bronze sword in the bag
+		Key(14);				// the weapon slot again
+		Key(14);				// the bronze sword
+		Assert.Equal(60, App.scr_hensu[514]);
+		Assert.Equal(-1, App.scr_hensu[1700]);
+		BackToField();
+	}
+
+	[Fact]
 	public void BestEquipmentPutsOnTheStrongest()
 	{
 		GetWeapon(61);
@@ -239,8 +254,8 @@ public class MenuTests : FieldTest
 	[Fact]
 	public void CustomiseFeedsOneWeaponToAnother()
 	{
-		GetWeapon(61);			// record 1
-		GetWeapon(60);			// record 2, to be used up
+		GetWeapon(61);			// record 5 (1 to 4: the four members' starting weapons)
+		GetWeapon(60);			// record 6, to be used up
 		OpenRow(7);
 		Assert.Equal("Customize", App.menu_title);
 		Key(16);				// the hero
@@ -249,8 +264,8 @@ public class MenuTests : FieldTest
 		Key(20);				// done: asks
 		Key(15);				// yes
 		Key(14);				// the notice
-		Assert.True(App.scr_hensu[1850] > 0);		// the iron sword's experience
-		Assert.Equal(-1, App.scr_hensu[1850 + 8]);	// the bronze sword's record freed
+		Assert.True(App.scr_hensu[1850 + 4 * 8] > 0);		// the iron sword's experience
+		Assert.Equal(-1, App.scr_hensu[1850 + 5 * 8]);	// the spare bronze sword's record freed
 		Assert.Equal(-1, App.scr_hensu[1701]);
 		Back();
 		BackToField();
