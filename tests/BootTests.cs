@@ -18,6 +18,25 @@ public class BootTests : GameTest
 		Assert.Equal(4, data.Length);	// two files and their hashes
 	}
 
+	// A phone with no network: the download fails, is retried, and ends on the game's error screen.
+	[Fact]
+	public void FirstRunWithoutNetworkShowsTheErrorAndDownloadsNothing()
+	{
+		Binding.network = false;
+		try
+		{
+			Host host = new Host(save);
+			Play.FirstRunToDownload(host);
+			while (host.App.gamMod != 30 && host.App.gamMod != 31 && host.Frame < 2000) host.Step();
+			Assert.Equal(30, host.App.gamMod);
+			Assert.Empty(Directory.GetFiles(save, "data0*.bin", SearchOption.AllDirectories));
+		}
+		finally
+		{
+			Binding.network = true;
+		}
+	}
+
 	[Fact]
 	public void LaterRunChecksTheDataAndGoesStraightToTheLogo()
 	{

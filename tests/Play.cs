@@ -16,9 +16,19 @@ public static class Play
 		return host.App.gamPha == pha;
 	}
 
-	// First run: the notice (a tap anywhere, accepted after 3 seconds), the analytics question
-	// (the second answer), the download offer (the first choice), the download's end, the logo.
+	// First run: the notice, the download, the download's end, the logo.
 	public static void FirstRunToTitle(Host host)
+	{
+		FirstRunToDownload(host);
+		while (host.App.gamMod != 31 && host.Frame < 2000) host.Step();
+		host.Run(20);
+		host.Tap(480, 420);
+		RunUntil(host, 7);
+	}
+
+	// First run: the notice (a tap anywhere, accepted after 3 seconds), the analytics question
+	// (the second answer), the download offer (the first choice taken).
+	public static void FirstRunToDownload(Host host)
 	{
 		RunUntil(host, 79);
 		host.Run(100);
@@ -30,10 +40,6 @@ public static class Play
 		while (host.App.gamMod != 26 && host.Frame < 2000) host.Step();
 		host.Run(10);
 		host.Tap(480, 310);
-		while (host.App.gamMod != 31 && host.Frame < 2000) host.Step();
-		host.Run(20);
-		host.Tap(480, 420);
-		RunUntil(host, 7);
 	}
 
 	// A finger put down at (x, y0), moved to (x, y1) over the given frames, held there a moment
