@@ -208,15 +208,19 @@ public class EventTests : FieldTest
 		AssertEventOver();
 	}
 
-	// Job 32: the arena (message game kind 5) takes the fee of a cup, and its battle follows.
+	// Job 32: the arena (message game kind 5) takes the fee of a cup; its four rounds follow, each a
+	// battle with the team that the arena's drawing names (groups 151-154: slimes, which hit the
+	// level 1 hero for 1 HP, so he wins whatever the random numbers). After the last win the cup's
+	// prize (the bronze cup, easy: a herb) is in the bag and its flag (120) opens the next difficulty.
 	[Fact]
-	public void TheArenaStartsACupsBattle()
+	public void TheArenaCupIsWonThroughItsRoundsForItsPrize()
 	{
 		int gold = Play.Pair(App.scr_hensu, 308);
 		Assert.True(Play.Talk(host, 10, 16));
 		Assert.Equal(5, App.scr_hensu[277]);
 		Assert.Equal("Battle Arena", App.menu_title);
 		Key(14);								// the bronze cup
+		Assert.Null(Play.KeyArea(15));			// normal: locked
 		Key(14);								// easy
 		Choose(15);								// challenge: yes
 		Assert.Equal(0, App.scr_hensu[18]);
@@ -225,16 +229,30 @@ public class EventTests : FieldTest
 		Assert.Equal(gold - 50, Play.Pair(App.scr_hensu, 308));
 		host.Run(10);
 		Play.Page(host);
-		Assert.True(Play.RunUntil(host, 34, 300));
-		Assert.Equal(151, App.scr_hensu[317]);	// the script's monster group
-		Assert.True(Play.FightByAttacking(host));
-		Assert.True(Play.RunUntil(host, 13, 300));
-		host.Run(30);
-		Assert.Equal("The match is over. Well fought!", Line(0));
+		string[] teams = {"Green", "Blue", "Red", "King"};
+		int herbs = 0;
+		for (int round = 0; round < 4; round++)
+		{
+			Assert.Equal("Round " + (round + 1) + ": the " + teams[round] + " Band. Fight!", Line(0));
+			Assert.True(Play.RunUntil(host, 34, 300));
+			Assert.Equal(151 + round, App.scr_hensu[317]);	// the round's monster group
+			Assert.True(Play.FightByAttacking(host));
+			Assert.True(Play.RunUntil(host, 13, 300));
+			herbs = App.scr_flg[661];				// with the slimes' drops, before the prize
+			host.Run(30);
+		}
+		Assert.Equal("You won the cup! Your prize: Herb.", Line(0));
 		Assert.Equal(0, App.scr_flg[142]);
+		Assert.Equal(herbs + 1, App.scr_flg[661]);	// the prize
+		Assert.Equal(1, App.scr_flg[120]);
 		Play.Page(host);
 		host.Run(10);
 		AssertEventOver();
+
+		Assert.True(Play.Talk(host, 10, 16));
+		Key(14);								// the bronze cup
+		Choose(15);								// normal: open now
+		Assert.Equal(2, App.selGrp);			// the challenge question
 	}
 
 	// Job 18: the online shop (message game kind 8). Buying points saves first, then asks billing,
