@@ -241,9 +241,9 @@ public class GameSys
 
 	// Breadth-first search over the tiles from (sx,sy) towards (gx,gy), round the characters. The
 	// route ends at the goal or, when it cannot be reached, at the reachable tile nearest to it; a
-	// character to talk to next to that tile is stepped towards last. Returns the point
-	// next_map_posi_get gives: the goal in pixels, the end negated when the goal is a wall (no
-	// marker), or -1 when the player can go nowhere.
+	// goal next to that tile (a character to talk to, the ship, a wall) is stepped towards last, so
+	// that the player faces it. Returns the point next_map_posi_get gives: the goal in pixels, the
+	// end negated when the goal is a wall (no marker), or -1 when the player can go nowhere.
 	Pnt.Point2D route_search(gameSystem gs, gameSystem.GameLib app, int sx, int sy, int gx, int gy, int chr_idx)
 	{
 		int w = app.map_size_x;
@@ -309,7 +309,7 @@ public class GameSys
 		for (c = best; c != start; c = prev[c]) {
 			len++;
 		}
-		bool face = (talk && best != goal && best_d == 1);
+		bool face = (best != goal && best_d == 1);
 		route_cnt = len + (face ? 1 : 0);
 		route_tx = new int[route_cnt];
 		route_ty = new int[route_cnt];
@@ -489,14 +489,15 @@ public class GameSys
 		}
 	}
 
-	// 1 when the player at (px,py) may step one tile by (dx,dy); 0 when a tile it would cover is
-	// blocked.
+	// 1 when the player at (px,py) may step by (dx,dy) on to the next tile (half a tile on from a
+	// place between two tiles); 0 when a tile it would cover is blocked. The route's goal is let
+	// through, so that the player turns to a goal that it cannot enter (the map stops the step).
 	public int easy_map_chk(int px, int py, int dx, int dy)
 	{
 		gameSystem gs = Glb.Wk.game_system;
 		gameSystem.GameLib app = gs.gameLibWork;
-		int x0 = px + dx * CEL;
-		int y0 = py + dy * CEL;
+		int x0 = (dx == 0) ? px : (px + (dx < 0 ? CEL - 1 : 0)) / CEL * CEL + dx * CEL;
+		int y0 = (dy == 0) ? py : (py + (dy < 0 ? CEL - 1 : 0)) / CEL * CEL + dy * CEL;
 		int tx, ty;
 
 		if (x0 < 0 || y0 < 0) {
@@ -504,7 +505,7 @@ public class GameSys
 		}
 		for (tx = x0 / CEL; tx <= (x0 + CEL - 1) / CEL; tx++) {
 			for (ty = y0 / CEL; ty <= (y0 + CEL - 1) / CEL; ty++) {
-				if (!route_step_chk(gs, app, tx - dx, ty - dy, tx, ty)) {
+				if ((tx != route_gx || ty != route_gy) && !route_step_chk(gs, app, tx - dx, ty - dy, tx, ty)) {
 					return 0;
 				}
 			}

@@ -6,8 +6,8 @@ using Xunit;
 // The event people of the first map (field 0, place 0), each starting one of the game's jobs from
 // a new game through the player's host loop. The hero starts on cell (12, 12); a tap on a
 // character walks him up to it and starts its event (the script emstr_001). Where they stand:
-// the sage (14, 10), the innkeeper (16, 10), the king (17, 10), the captain (10, 10), the
-// shopkeeper (17, 13), the crate (17, 14), the scribe (10, 14), the arena master (10, 16), the
+// the sage (15, 11), the innkeeper (17, 11), the king (14, 16), the captain (12, 16), the
+// shopkeeper (17, 13), the crate (17, 14), the scribe (11, 14), the arena master (15, 14), the
 // online shop's clerk (11, 17), the lottery man (13, 17), the bard (15, 17).
 public class EventTests : FieldTest
 {
@@ -44,7 +44,7 @@ public class EventTests : FieldTest
 	public void TheSagesQuestionBranchesAndSetsFlags()
 	{
 		int skills = App.scr_hensu[602];
-		Assert.True(Play.Talk(host, 14, 10));
+		Assert.True(Play.Talk(host, 15, 11));
 		Assert.Equal("Will you carry my letter to the east?", Line(0));
 		Play.Page(host);						// the choices, on a page of their own
 		Assert.Equal(2, App.scr_msg_wait);
@@ -57,7 +57,7 @@ public class EventTests : FieldTest
 		Assert.Equal(0, App.scr_flg[420]);
 		Assert.Equal(0, App.scr_flg[421]);
 
-		Assert.True(Play.Talk(host, 14, 10));
+		Assert.True(Play.Talk(host, 15, 11));
 		Play.Page(host);
 		Play.Answer(host, 0);					// yes
 		Assert.Equal(0, App.scr_hensu[4]);
@@ -83,7 +83,7 @@ public class EventTests : FieldTest
 	[Fact]
 	public void TheCaptainLendsAMemberAndTakesHerBack()
 	{
-		Assert.True(Play.Talk(host, 10, 10));
+		Assert.True(Play.Talk(host, 12, 16));
 		Play.Page(host);
 		Assert.Equal("Beth will travel with you.", Line(0));
 		Play.Page(host);
@@ -93,7 +93,7 @@ public class EventTests : FieldTest
 		Assert.Equal(new sbyte[] {0, -1}, App.scr_flg.Skip(41).Take(2));	// the party kept
 		Assert.Equal(1, App.scr_flg[422]);
 
-		Assert.True(Play.Talk(host, 10, 10));
+		Assert.True(Play.Talk(host, 12, 16));
 		Assert.Equal("Beth has gone home.", Line(0));
 		Play.Page(host);
 		host.Run(10);
@@ -110,7 +110,7 @@ public class EventTests : FieldTest
 		int gold = Play.Pair(App.scr_hensu, 308);
 		App.scr_hensu[394 + hero] = 1;			// hurt, out of SP
 		App.scr_hensu[410 + hero] = 0;
-		Assert.True(Play.Talk(host, 16, 10));
+		Assert.True(Play.Talk(host, 17, 11));
 		Assert.Equal(1, App.yad_plate_flg);
 		Play.Page(host);
 		Play.Answer(host, 0);					// stay
@@ -145,10 +145,10 @@ public class EventTests : FieldTest
 	[Fact]
 	public void TheHistoryShowsTheLinesBefore()
 	{
-		Assert.True(Play.Talk(host, 9, 12));	// the villager
+		Assert.True(Play.Talk(host, 13, 14));	// the villager
 		Play.Page(host);
 		host.Run(10);
-		Assert.True(Play.Talk(host, 9, 12));	// again, and the history
+		Assert.True(Play.Talk(host, 13, 14));	// again, and the history
 		Assert.True(Play.TapKey(host, 9));
 		host.Run(5);
 		Assert.Equal(1, App.rireki_disp_flg);
@@ -213,7 +213,7 @@ public class EventTests : FieldTest
 	public void TheArenaStartsACupsBattle()
 	{
 		int gold = Play.Pair(App.scr_hensu, 308);
-		Assert.True(Play.Talk(host, 10, 16));
+		Assert.True(Play.Talk(host, 15, 14));
 		Assert.Equal(5, App.scr_hensu[277]);
 		Assert.Equal("Battle Arena", App.menu_title);
 		Key(14);								// the bronze cup
@@ -321,11 +321,12 @@ public class EventTests : FieldTest
 	}
 
 	// Job 27: the king's event ends with game_end_chk code 7: the clear data's question (phase 44),
-	// then the clear data made (clear_save_make) and saved.
+	// then the clear data made (clear_save_make) and saved. The save screen's Exit goes back to the
+	// title, where the clear record loads into play on field 28, where clear_save_make puts it.
 	[Fact]
 	public void TheKingsThanksEndTheGameWithClearData()
 	{
-		Assert.True(Play.Talk(host, 17, 10));
+		Assert.True(Play.Talk(host, 14, 16));
 		Assert.Equal(1, App.mem_hensu[90]);		// CLRSAV
 		Play.Page(host);
 		Assert.True(Play.RunUntil(host, 44, 30));
@@ -340,14 +341,36 @@ public class EventTests : FieldTest
 		byte[] record = File.ReadAllBytes(Record(2));
 		Assert.Equal(1, Hensu(record, 90));
 		Assert.Equal(1, record[60]);
+		Assert.Equal(28, Hensu(record, 299));
+
+		host.Tap(480, 320);						// the notice
+		host.Run(10);
+		Key(8);									// Exit: "Return to title?"
+		Choose(18);								// yes
+		Assert.True(Play.RunUntil(host, 7, 300));
+		host.Run(30);
+		Play.ChooseTitleItem(host, 2);			// Load
+		host.Run(20);
+		Key(18);								// file 1
+		Key(18);								// yes
+		Assert.True(Play.RunUntil(host, 13, 300));
+		host.Run(10);
+		Assert.Equal(28, App.scr_hensu[299]);
+		Assert.Equal(0, App.scr_hensu[300]);
+		Assert.Equal(1, App.scr_hensu[90]);
+		Assert.Equal(129 * 60, App.gchr_x[App.plyIdx]);
+		Assert.Equal(22 * 60, App.gchr_y[App.plyIdx]);
+		Play.TapCell(host, 127, 22);			// and walks
+		Assert.Equal(127, HeroX);
+		Assert.Equal(22, HeroY);
 	}
 
 	int HeroX => App.gchr_x[App.plyIdx] / 60;
 	int HeroY => App.gchr_y[App.plyIdx] / 60;
 
 	// Job 9: the harbour master (18, 15) gives the ship and the airship (flag 190): the ship waits on
-	// (19, 16), the airship on (20, 14), the lower cell of its landing place (20, 13)-(20, 14); a
-	// second landing place stands on (22, 15)-(22, 16).
+	// (19, 16), a corner of the lake, the airship on (20, 14), the lower cell of its landing place
+	// (20, 13)-(20, 14); a second landing place stands on (22, 15)-(22, 16).
 	void GetTheVessels()
 	{
 		Assert.True(Play.Talk(host, 18, 15));
@@ -408,14 +431,21 @@ public class EventTests : FieldTest
 		Assert.Equal(17, HeroY);
 	}
 
-	// Job 9: facing the ship, the select button starts its talk event: the party walks onto it and
-	// rides it (flag 37 = 1). This map has no sea to sail on; on land ahead the button takes the
-	// party ashore (event 27): the ship is parked where it stood (flag 54, scr_hensu[253/254]).
+	// Job 9: a tap on the ship, from a land cell next to it, turns the hero to it and shows the
+	// select button (touch key 10), which starts its talk event: the party walks onto it and rides
+	// it (flag 37 = 1). The ship sails the lake (x 19-21, y 16-18), where the hero cannot walk, and
+	// facing land the button takes the party ashore (event 27): the ship is parked where it stopped
+	// (flag 54, scr_hensu[253/254]) and the party steps onto the shore.
 	[Fact]
-	public void TheShipIsBoardedAndLeft()
+	public void TheShipSailsTheLakeAndLandsOnItsOtherShore()
 	{
 		GetTheVessels();
-		Play.TapCell(host, 19, 16, 60);			// up to the ship, facing it
+		Play.TapCell(host, 20, 17, 60);			// the lake: the hero stops on its shore
+		Assert.Equal(20, HeroX);
+		Assert.Equal(15, HeroY);
+		Play.TapCell(host, 19, 15, 30);			// next to the ship, facing west
+		Assert.Null(Play.KeyArea(10));
+		Play.TapCell(host, 19, 16, 30);			// the ship
 		Assert.Equal(19, HeroX);
 		Assert.Equal(15, HeroY);
 		Assert.True(Play.TapKey(host, 10));
@@ -426,9 +456,13 @@ public class EventTests : FieldTest
 		Play.Page(host);
 		host.Run(20);
 		AssertEventOver();
-		Assert.Equal(0, App.scr_flg[54]);
-		Assert.Equal(0, App.gchr_flg[1]);
 
+		Play.TapCell(host, 19, 18, 60);			// south over the water
+		Play.TapCell(host, 21, 18, 60);			// and east
+		Assert.Equal(21, HeroX);
+		Assert.Equal(18, HeroY);
+		Play.TapCell(host, 22, 18, 30);			// the east shore
+		Assert.Equal(21, HeroX);
 		Assert.True(Play.TapKey(host, 10));
 		host.Run(40);
 		Assert.Equal(27, App.scr_hensu[3]);
@@ -438,10 +472,28 @@ public class EventTests : FieldTest
 		AssertEventOver();
 		Assert.Equal(0, App.scr_flg[37]);
 		Assert.Equal(1, App.scr_flg[54]);
-		Assert.Equal(19 * 60, App.scr_hensu[253]);
-		Assert.Equal(16 * 60, App.scr_hensu[254]);
-		Assert.Equal(19 * 60, App.gchr_x[1]);
-		Assert.Equal(17, HeroY);				// a step onto land
+		Assert.Equal(21 * 60, App.scr_hensu[253]);
+		Assert.Equal(18 * 60, App.scr_hensu[254]);
+		Assert.Equal(22, HeroX);
+		Assert.Equal(18, HeroY);
+	}
+
+	// Job 12 at sea: sailing, the party meets the sea's monsters (area 56 of map_monster_group_tbl,
+	// group 0), however the map's encounter file marks the cells; the lake is sailed up and down
+	// until a battle starts.
+	[Fact]
+	public void TheShipMeetsTheSeasMonsters()
+	{
+		GetTheVessels();
+		Play.TapCell(host, 19, 16, 60);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(40);
+		Play.Page(host);
+		host.Run(20);
+		Assert.Equal(1, App.scr_flg[37]);
+		Assert.True(Play.WalkUntilBattle(host, 480, 620, 12, 480, 20, 12));
+		Assert.Equal(1, App.scr_flg[37]);
+		Assert.Equal(0, App.scr_hensu[317]);
 	}
 
 	// Job 9 and the timed choice (\T030, script code 84): the map maker (11, 11) asks, and with no
@@ -492,7 +544,7 @@ public class EventJapaneseTests : FieldTest
 	public void TheScribeRenamesTheHero()
 	{
 		Assert.Equal("アラン", App.ply_name_tbl[0]);
-		Assert.True(Play.Talk(host, 10, 14));
+		Assert.True(Play.Talk(host, 11, 14));
 		Assert.Equal(4, App.scr_hensu[277]);
 		Assert.Equal(1, App.selGrp);			// the hero's name, ready to change
 		Assert.Equal(6, App.name_input_idx);	// three letters, two slots each

@@ -3,8 +3,8 @@ using System.IO;
 using Xunit;
 
 // A new game from the program's start, and the first map (field 0, place 0) walked through the
-// player's host loop. The hero starts on cell (12, 12); a villager stands on (9, 12), a chest on
-// (12, 9), and the square on (16, 16) leads to the east field (place 1). Cells are 60 pixels; a
+// player's host loop. The hero starts on cell (12, 12); a villager stands on (13, 14), a chest on
+// (13, 11), and the square on (16, 16) leads to the east field (place 1). Cells are 60 pixels; a
 // tap on a cell walks the hero there, or up to the character tapped on, whose event then starts.
 public class FieldTests : FieldTest
 {
@@ -43,10 +43,16 @@ public class FieldTests : FieldTest
 		Assert.Equal(13, App.gamPha);
 	}
 
+	// Field 0 loops (a hero within 10 cells of an edge of its 40 x 30 cells is moved across), and
+	// its people stand clear of that: from the cell south of him the villager is talked to.
 	[Fact]
 	public void TheVillagerSaysHisLine()
 	{
-		TapCell(9, 12);
+		TapCell(13, 15);
+		Assert.Equal(780, HeroX);
+		Assert.Equal(900, HeroY);
+		TapCell(13, 14);
+		Assert.Equal(900, HeroY);
 		Assert.Equal("Hello. There is a chest to the north.", App.scr_msg[0]);
 		Assert.Equal(1, App.scr_flg[200]);		// his event marks him talked to
 
@@ -60,13 +66,13 @@ public class FieldTests : FieldTest
 	public void TheChestGivesItsGoldOnce()
 	{
 		int gold = Play.Pair(App.scr_hensu, 308);
-		TapCell(12, 9);
+		TapCell(13, 11);
 		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
 		Assert.Equal(1, App.scr_hensu[319] & 1);	// field 0's first chest is marked opened
 		Assert.Equal(57, App.gchr_image_num[4]);	// and shown open
 		CloseMessage();
 
-		TapCell(12, 9);							// the open chest again: nothing more
+		TapCell(13, 11);							// the open chest again: nothing more
 		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
 	}
 

@@ -348,7 +348,7 @@ public class MenuTests : FieldTest
 	[Fact]
 	public void TheHistoryOpensWithTheLastMessages()
 	{
-		host.Tap(9 * 60 + 30 - App.scr_x, 12 * 60 + 30 - App.scr_y);	// the villager
+		host.Tap(13 * 60 + 30 - App.scr_x, 14 * 60 + 30 - App.scr_y);	// the villager
 		host.Run(40);
 		string said = App.scr_msg[0];
 		Assert.False(string.IsNullOrEmpty(said));

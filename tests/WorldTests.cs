@@ -5,7 +5,7 @@ using Xunit;
 
 // The field's features beyond walking, the world map, achievements and ads, from the program's
 // start: a new game on the first map (field 0, place 0), the hero on cell (12, 12), a villager on
-// (9, 12), a chest on (12, 9), the square on (16, 16) to the east field (place 1), whose chest
+// (13, 14), a chest on (13, 11), the square on (16, 16) to the east field (place 1), whose chest
 // stands on (27, 14). Field 0 loops: a hero within 600 pixels of an edge is moved to the other
 // side (20 cells across).
 public class WorldTests : FieldTest
@@ -117,14 +117,16 @@ public class WorldTests : FieldTest
 		Assert.Equal(0, App.heal_auto_pha);
 	}
 
-	// A tap beyond the villager: the route goes round him instead of stopping in front of him.
+	// From north of the villager, a tap beyond him: the route goes round him instead of stopping in
+	// front of him.
 	[Fact]
 	public void ARouteGoesRoundACharacter()
 	{
-		host.Tap(8 * 60 + 30 - App.scr_x, 12 * 60 + 30 - App.scr_y);
-		host.Run(90);
-		Assert.True(HeroX == 480 || HeroX == 480 + 1200, "hero x " + HeroX);	// (8, 12), or its twin past the loop
-		Assert.Equal(720, HeroY);
+		Play.TapCell(host, 13, 13);
+		Assert.Equal(780, HeroY);
+		Play.TapCell(host, 13, 15, 90);
+		Assert.Equal(780, HeroX);
+		Assert.Equal(900, HeroY);
 		Assert.Equal(-1, App.scr_msg_idx);		// passing him starts no talk
 	}
 
@@ -148,7 +150,7 @@ public class WorldTests : FieldTest
 	[Fact]
 	public void OpeningEveryChestEarnsTheAchievement()
 	{
-		Play.TapCell(host, 12, 9);
+		Play.TapCell(host, 13, 11);
 		host.Tap(480, 500);
 		host.Run(10);
 		host.Tap(480, 500);
