@@ -11,13 +11,6 @@ public class FieldTests : FieldTest
 	int HeroX => App.gchr_x[App.plyIdx];
 	int HeroY => App.gchr_y[App.plyIdx];
 
-	// Taps the middle of map cell (cx, cy) where it is on the screen, and lets the hero walk.
-	void TapCell(int cx, int cy, int frames = 40)
-	{
-		host.Tap(cx * 60 + 30 - App.scr_x, cy * 60 + 30 - App.scr_y);
-		host.Run(frames);
-	}
-
 	// The first tap shows the rest of the page, the next one closes the message.
 	void CloseMessage()
 	{
@@ -37,7 +30,7 @@ public class FieldTests : FieldTest
 		Assert.Equal(720, HeroX);
 		Assert.Equal(720, HeroY);
 
-		TapCell(14, 12);						// two cells east
+		Play.TapCell(host, 14, 12);		// two cells east
 		Assert.Equal(840, HeroX);
 		Assert.Equal(720, HeroY);
 		Assert.Equal(13, App.gamPha);
@@ -48,10 +41,10 @@ public class FieldTests : FieldTest
 	[Fact]
 	public void TheVillagerSaysHisLine()
 	{
-		TapCell(13, 15);
+		Play.TapCell(host, 13, 15);
 		Assert.Equal(780, HeroX);
 		Assert.Equal(900, HeroY);
-		TapCell(13, 14);
+		Play.TapCell(host, 13, 14);
 		Assert.Equal(900, HeroY);
 		Assert.Equal("Hello. There is a chest to the north.", App.scr_msg[0]);
 		Assert.Equal(1, App.scr_flg[200]);		// his event marks him talked to
@@ -66,20 +59,20 @@ public class FieldTests : FieldTest
 	public void TheChestGivesItsGoldOnce()
 	{
 		int gold = Play.Pair(App.scr_hensu, 308);
-		TapCell(13, 11);
+		Play.TapCell(host, 13, 11);
 		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
 		Assert.Equal(1, App.scr_hensu[319] & 1);	// field 0's first chest is marked opened
 		Assert.Equal(57, App.gchr_image_num[4]);	// and shown open
 		CloseMessage();
 
-		TapCell(13, 11);							// the open chest again: nothing more
+		Play.TapCell(host, 13, 11);	// the open chest again: nothing more
 		Assert.Equal(gold + 50, Play.Pair(App.scr_hensu, 308));
 	}
 
 	[Fact]
 	public void TheSquareLeadsToTheEastField()
 	{
-		TapCell(16, 16, 0);
+		Play.TapCell(host, 16, 16, 0);
 		Assert.True(Play.RunUntil(host, 11, 100));
 		Assert.True(Play.RunUntil(host, 13, 100));
 		host.Run(10);							// the map's script makes its characters

@@ -382,8 +382,7 @@ public class MenuTests : FieldTest
 	[Fact]
 	public void TheHistoryOpensWithTheLastMessages()
 	{
-		host.Tap(13 * 60 + 30 - App.scr_x, 14 * 60 + 30 - App.scr_y);	// the villager
-		host.Run(40);
+		Play.TapCell(host, 13, 14);		// the villager
 		string said = App.scr_msg[0];
 		Assert.False(string.IsNullOrEmpty(said));
 		host.Tap(480, 500);
