@@ -449,18 +449,44 @@ public class EventTests : FieldTest
 		Assert.Equal(17, HeroY);
 	}
 
+	// Job 9: landed from the landing place's lower cell, the party steps out the way that it faces:
+	// arriving from the north-east it faces west, where the lake's corner (21, 16) is land.
+	[Fact]
+	public void TheAirshipLandsFromTheLowerCellAndThePartyStepsOutOnLand()
+	{
+		GetTheVessels();
+		Play.TapCell(host, 20, 13, 60);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(30);
+		Play.Page(host);
+		host.Run(20);
+		Play.TapCell(host, 24, 11, 80);
+		Play.TapCell(host, 22, 16, 80);
+		Assert.True(Play.TapKey(host, 10));
+		host.Run(40);
+		Assert.Equal("The airship has landed.", Line(0));
+		Play.Page(host);
+		host.Run(90);
+		AssertEventOver();
+		Assert.Equal(22 * 60, App.gchr_x[2]);
+		Assert.Equal(16 * 60, App.gchr_y[2]);
+		Assert.Equal(21, HeroX);
+		Assert.Equal(16, HeroY);
+	}
+
 	// Job 9: a tap on the ship, from a land cell next to it, turns the hero to it and shows the
 	// select button (touch key 10), which starts its talk event: the party walks onto it and rides
-	// it (flag 37 = 1). The ship sails the lake (x 19-21, y 16-18), where the hero cannot walk, and
-	// facing land the button takes the party ashore (event 27): the ship is parked where it stopped
-	// (flag 54, scr_hensu[253/254]) and the party steps onto the shore.
+	// it (flag 37 = 1). The ship sails the lake (x 19-21, y 16-18, but for the land on (21, 16)),
+	// where the hero cannot walk, and facing land the button takes the party ashore (event 27): the
+	// ship is parked where it stopped (flag 54, scr_hensu[253/254]) and the party steps onto the
+	// shore.
 	[Fact]
 	public void TheShipSailsTheLakeAndLandsOnItsOtherShore()
 	{
 		GetTheVessels();
 		Play.TapCell(host, 20, 17, 60);			// the lake: the hero stops on its shore
-		Assert.Equal(20, HeroX);
-		Assert.Equal(15, HeroY);
+		Assert.Equal(21, HeroX);
+		Assert.Equal(16, HeroY);
 		Play.TapCell(host, 19, 15, 30);			// next to the ship, facing west
 		Assert.Null(Play.KeyArea(10));
 		Play.TapCell(host, 19, 16, 30);			// the ship
