@@ -490,15 +490,14 @@ public partial class gameSystem
 	//-------------------------------------------------
 	//宝箱アイテム獲得数の登録
 	void map_item_max_add(GameLib app, int tbox_pla_no, int tbox_idx) {
+		if (tbox_pla_no == -1) {
+			tbox_pla_no = app.scr_hensu[260];
+		}
 		for (int nen = 0; nen < 4; nen++) {
-			// Takes the first slot that is empty (map 0) or already holds this map. When
-			// tbox_pla_no is -1 it takes the first slot whatever it holds, and -1 then means the
-			// current map in variable 260. If all four slots hold other maps, nothing is recorded.
-			// Map numbers are kept as sbyte.
-			if (app.map_item_max_keep_tbl[nen][0] == 0 || app.map_item_max_keep_tbl[nen][0] == tbox_pla_no || tbox_pla_no == -1) {
-				if (tbox_pla_no == -1) {
-					tbox_pla_no = app.scr_hensu[260];
-				}
+			// Takes the first slot that is empty (map 0) or already holds this map. A tbox_pla_no
+			// of -1 means the current map in variable 260. If all four slots hold other maps,
+			// nothing is recorded. Map numbers are kept as sbyte.
+			if (app.map_item_max_keep_tbl[nen][0] == 0 || app.map_item_max_keep_tbl[nen][0] == tbox_pla_no) {
 				app.tbox_map_idx_tbl[tbox_idx] = (sbyte) tbox_pla_no;
 				app.map_item_max_keep_tbl[nen][0] = (sbyte) tbox_pla_no;
 				app.map_item_max_keep_tbl[nen][1]++;

@@ -350,6 +350,7 @@ public partial class gameSystem {
                             } else {
                                 k = pg;
                                 if (k > 3) {
+                                    k -= 4;
                                     k %= 3;
                                 }
                                 app.face_type[k] = 0;

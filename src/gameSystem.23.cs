@@ -26,9 +26,9 @@ public partial class gameSystem {
 				rmax = 1;
 			}
 
-			// srnd % 1 can only give 0, so excluding 0 would make the loop below never end; -1
-			// excludes nothing.
-			if ((rmax == 1) && (rnot == 0)) {
+			// srnd % 1 can only give 0, so excluding 0, or the current value when it is 0, would
+			// make the loop below never end; -1 excludes nothing.
+			if ((rmax == 1) && (rnot == 0 || rnot == -2)) {
 				rnot = -1;
 			}
 

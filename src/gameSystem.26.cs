@@ -203,10 +203,9 @@ public partial class gameSystem
       int[] target_no_tbl = new int[7] { 0, 10, KEY_DIR_6, KEY_DIR_16, KEY_DIR_27, KEY_DIR_ANA_ALL3, 63 };
       int[] target_num_tbl = new int[7] { 10, 10, 10, 11, 11, 11, 11 };
 
-      for (i = 0; i < 3; i++)
+      for (i = 0; i < 7; i++)
       {
-	 // Only the first three ranges are tested, and a later match overrides an earlier one. No
-	 // match returns 0, the same as the first range.
+	 // A later match overrides an earlier one. No match returns 0, the same as the first range.
 	 if (target_no_tbl[i] <= skill_no && target_no_tbl[i] + target_num_tbl[i] > skill_no)
 	 {
 	    zoku_no = i;

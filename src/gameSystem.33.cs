@@ -1116,7 +1116,7 @@ public partial class gameSystem
         int ptn_p;
         int xxx;
 
-        ptn_p = pat * 4;
+        ptn_p = pat * 6;
         // The byte is read unsigned and stored at half size, so 0x90 gives 288.
         xxx = (chr_ptn[ptn_p + 2] & 0xff) * 2;
 
@@ -1128,7 +1128,7 @@ public partial class gameSystem
         int ptn_p;
         int yyy;
 
-        ptn_p = pat * 4;
+        ptn_p = pat * 6;
         yyy = (chr_ptn[ptn_p + 3] & 0xff) * 2;
 
         return yyy;

@@ -473,7 +473,7 @@ public partial class gameSystem
 						if (difX < 0) {
 							absX *= -1;
 						}
-						app.scr_x += absX + app.add_scr_y_work;
+						app.scr_x += absX + app.add_scr_x_work;
 					}
 					if (absY + app.add_scr_y_work <= moveMax) {
 						app.scr_y = app.scr_now_y + app.add_scr_y;

@@ -111,6 +111,7 @@ public partial class gameSystem {
 	        }
 	        /*	直進状態（前Frameの方向）*/
 	        code = app.gchr_old_move [ num ];
+	        gdir = code;
 	    }
 	    // Stores the speed before any rounding, or 0 for code -2. Later adjustments in this method
 	    // change gchr_spd only for the lever push.

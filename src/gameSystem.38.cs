@@ -77,7 +77,7 @@ public partial class gameSystem
 						diffx = mx - app.ply_fmov_x[num] ;
 						diffy = my - app.ply_fmov_y[num] ;
 						if ( !( app.chg_key_flg != 0 ||
-								( app.ply_efe_num >= 3 || app.ply_efe_num <= 5 ) && ( app.ply_efe_cnt >= 0 ) ) )
+								( app.ply_efe_num >= 3 && app.ply_efe_num <= 5 ) && ( app.ply_efe_cnt >= 0 ) ) )
 						{
 							// Moving on both axes scales the speed by 49152 / _KEY_DIR_2 and
 							// floors it at 49152, which is 0.75 pixel per frame.

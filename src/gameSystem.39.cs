@@ -81,7 +81,7 @@ public partial class gameSystem
 				if(y<app.ply_act_mov_pos[p+1]-8 || y>app.ply_act_mov_pos[p+1]+8) {
 					app.gchr_y[num] = app.gchr_object_y[num]+= (short)(app.gchr_spd_y[num] / KEY_DIR_18);
 					if(app.gchr_spd_y[num] / KEY_DIR_18 == 0) {
-						app.gchr_y[num] = (short)(app.ply_act_mov_pos[p+1] - app.gchr_atr_size_y[num]/2);
+						app.gchr_y[num] = (short)(app.ply_act_mov_pos[p+1] - (app.gchr_atr_size_y[num]-1));
 					}
 					if(num<2){
 						app.ply_fmov_y[num] = app.gchr_y[num]*65536;

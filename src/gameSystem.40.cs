@@ -403,7 +403,7 @@ public partial class gameSystem{
                 }
             }else if(mode != 99){
                 app.worp_ret = -1;
-                if(mode == 0 || (app.map_data[mx][my] & 4095 & 8192) != 0){
+                if(mode == 0 || (app.map_data[mx][my] & 8192) != 0){
                     if((chks = gctrl_chr_idx_search(app, num, (short)xxx, (short)yyy, 128 | btnFlg | mode)) != -1){
                         if((mode != 0 && app.gchr_char_type[chks] != 2 && app.gchr_char_type[chks] != 9 && app.gchr_char_type[chks] != 11 &&
                             app.gchr_char_type[chks] != KEY_DIR_SC_UP) ||

@@ -142,7 +142,7 @@ public partial class gameSystem
         {
             if (soubi_status_chk(app, app.plyIdx, 0xD000) == 0)
             {
-                wk = 0;
+                app.spike_time = wk = 0;
             }
             else
             {

@@ -436,9 +436,9 @@ public partial class gameSystem
 				font_bk = setFont(0, -2);
 			for( i = 0; i < n; i++ )
 			{
-				if( japan == true && i >= help[app.help_sub_idx].Length )
+				if( japan == true && hd+i >= help[app.help_sub_idx].Length )
 					break;
-				if( japan == false && i >= e_help[app.help_sub_idx].Length )
+				if( japan == false && hd+i >= e_help[app.help_sub_idx].Length )
 					break;
 				l = 0;
 				a = b;

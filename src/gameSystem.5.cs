@@ -201,7 +201,7 @@ public partial class gameSystem
             }
 
             for( p = sy; p < ey; p++ ) {
-                if( ( app.map_ex_data[q][p] & 0x3f ) != 0xff ) {
+                if( ( app.map_ex_data[q][p] & 0xff ) != 0xff ) {
                     // The low 6 bits of the overlay cell pick a pattern from 1163 on. Its
                     // rectangle is the four all_ptn entries at mw * 4: x, y, width, height, each
                     // masked to 16 bits.

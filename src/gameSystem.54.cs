@@ -372,7 +372,7 @@ public partial class gameSystem
 		{
 			drawString_sub(app, "DEF", x + 379, y + 80, 9, 20);
 		}
-		num2 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr];
+		num2 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 		// Armor DEF is added only when the armor slot holds an id of 180 or above.
 		if (app.scr_hensu[522 + chr] >= 180)
 		{

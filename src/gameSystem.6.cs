@@ -57,13 +57,13 @@ public partial class gameSystem
     
     private long sint_get2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3, int idx4)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff) | (long)((sdat[(idx4)] & 0xffff) << KEY_DIR_2);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18 | (long)(sdat[(idx4)] & 0xffff) << KEY_DIR_SHARP;
         return value;
     }
     
     private long sint_get2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18;
         return value;
     }
     
@@ -96,7 +96,7 @@ public partial class gameSystem
     
     private void sint_add2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3, int idx4, int add)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff) | (long)((sdat[(idx4)] & 0xffff) << KEY_DIR_2);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18 | (long)(sdat[(idx4)] & 0xffff) << KEY_DIR_SHARP;
         value += add;
         sdat[(idx)] = unchecked((short)(value & 0xffff));
         sdat[(idx2)] = unchecked((short)(value >> KEY_DIR_2 & 0xffff));
@@ -106,7 +106,7 @@ public partial class gameSystem
     
     private void sint_add2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3, int add)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18;
         value += add;
         sdat[(idx)] = unchecked((short)(value & 0xffff));
         sdat[(idx2)] = unchecked((short)(value >> KEY_DIR_2 & 0xffff));
@@ -123,14 +123,14 @@ public partial class gameSystem
     
     private long sint_cmp2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3, int idx4, long chk)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff) | (long)((sdat[(idx4)] & 0xffff) << KEY_DIR_2);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18 | (long)(sdat[(idx4)] & 0xffff) << KEY_DIR_SHARP;
         value -= chk;
         return value;
     }
     
     private long sint_cmp2(gameSystem.GameLib app, short[] sdat, int idx, int idx2, int idx3, long chk)
     {
-        long value = (long)(sdat[(idx)] & 0xffff) | (long)((sdat[(idx2)] & 0xffff) << KEY_DIR_2) | (long)(sdat[(idx3)] & 0xffff);
+        long value = (long)(sdat[(idx)] & 0xffff) | (long)(sdat[(idx2)] & 0xffff) << KEY_DIR_2 | (long)(sdat[(idx3)] & 0xffff) << KEY_DIR_18;
         value -= chk;
         return value;
     }

@@ -661,11 +661,11 @@ public partial class gameSystem
 					{
 						if( (app.btl_chr_flg[cnt] & 524288 )== 0 )
 						{
-							g3d_col_set_chr( app, app.btl_act_que_tbl[0], app.btl_chr_col[app.btl_act_que_tbl[0], 0], app.btl_chr_col[app.btl_act_que_tbl[0], 1], 1.0f, 1.0f, 0 );
+							g3d_col_set_chr( app, cnt, app.btl_chr_col[cnt, 0], app.btl_chr_col[cnt, 1], app.btl_chr_col[cnt, 2], 1.0f, 0 );
 						}
 						else
 						{
-							g3d_col_set_chr( app, app.btl_act_que_tbl[0], app.btl_chr_col[app.btl_act_que_tbl[0], 0], app.btl_chr_col[app.btl_act_que_tbl[0], 1], 0.0f, 1.0f, 0 );
+							g3d_col_set_chr( app, cnt, app.btl_chr_col[cnt, 0], app.btl_chr_col[cnt, 1], app.btl_chr_col[cnt, 2], 0.0f, 0 );
 						}
 
 						if( ( app.btl_chr_flg[cnt] & 16777216 )== 0)

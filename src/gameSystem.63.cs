@@ -167,7 +167,7 @@ public partial class gameSystem {
 					if (GSYS.cobj_data_obj [0 + c] != null) {
 						GSYS.cobj_data_obj [0 + c].animation.playAutomatically = false;
 						for (b = 0; b < KEY_DIR_8; b++) {
-							GSYS.cobj_data_obj [0 + c].animation [anime_name_tbl [b]].layer = (int)anime_layer_tbl [b + c];
+							GSYS.cobj_data_obj [0 + c].animation [anime_name_tbl [b]].layer = (int)anime_layer_tbl [b];
 						}
 					}
 					// Slots 4 and above get g3d_del_req and cull by renderer. Party slots always

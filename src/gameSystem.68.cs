@@ -647,7 +647,7 @@ public partial class gameSystem {
 				if( mode == 3 ){
 					for( ; tag < loop ; tag++ )
 					{
-						if( app.btl_chr_hp[(int)tag] > 0 && ( app.btl_chr_flg[idx] & ( 0x01000000 ) ) == 0 
+						if( app.btl_chr_hp[(int)tag] > 0 && ( app.btl_chr_flg[(int)tag] & ( 0x01000000 ) ) == 0 
 						&& app.btl_chr_pos[(int)tag] != 2 && app.btl_chr_pos[(int)tag] != 1 )
 						{
 							break;
