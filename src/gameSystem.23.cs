@@ -26,12 +26,6 @@ public partial class gameSystem {
 				rmax = 1;
 			}
 
-			// srnd % 1 can only give 0, so excluding 0, or the current value when it is 0, would
-			// make the loop below never end; -1 excludes nothing.
-			if ((rmax == 1) && (rnot == 0 || rnot == -2)) {
-				rnot = -1;
-			}
-
 			// -2 means "differ from the current value", read with the same width the value is
 			// stored with.
 			if (rnot == -2) {
@@ -40,6 +34,12 @@ public partial class gameSystem {
 				} else {
 					rnot = app.scr_hensu[ridx] & 0xFFFF;
 				}
+			}
+
+			// srnd % 1 can only give 0, so excluding 0 would make the loop below never end; -1
+			// excludes nothing.
+			if ((rmax == 1) && (rnot == 0)) {
+				rnot = -1;
 			}
 
 			// Redraws until the result differs from rnot. Example: rmax 3, rnot 1 gives 0 or 2.
