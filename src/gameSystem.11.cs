@@ -29,9 +29,8 @@ public partial class gameSystem {
 		/* 前回使用回数を補完する場合 */
 		if (flg == 1 && num == 0)
 		{
-			// Only num is replaced here, and e keeps the value passed in. Clearing scr_hensu[302]
-			// means the stored value is used once.
-			num = app.scr_hensu[302];
+			// Clearing scr_hensu[302] means the stored value is used once.
+			e = num = app.scr_hensu[302];
 			app.scr_hensu[302] = (short)0;
 		}
 

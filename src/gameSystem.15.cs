@@ -259,7 +259,7 @@ public partial class gameSystem {
 	void have_item_list_reset(GameLib app) {
 		int a;
 		int data_work;
-		short[] have_item_list = new short[210];
+		short[] have_item_list = new short[450];
 		int index = 0;
 		// Drops ids whose held flag is no longer positive and compacts the rest in their original
 		// order.

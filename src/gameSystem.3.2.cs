@@ -730,8 +730,8 @@ public partial class gameSystem {
     
 
     /// <summary>
-    /// Returns the byte count used, capped at 16, or -1 after five failed opens, including when no
-    /// file exists yet.
+    /// Returns the byte count used, 16, or -1 after five failed opens, including when no file
+    /// exists yet, or when the file is shorter than 16 bytes.
     /// </summary>
     int game_center_data_load() {
         System.IO.FileStream    ts = null;
@@ -781,7 +781,7 @@ public partial class gameSystem {
         }
         
         if( seek_num_mti > data.Length ) {
-            seek_num_mti = data.Length;
+            return -1;
         }
         
         Buffer.BlockCopy( data, 0, game_center_save, 0, 8 );

@@ -483,7 +483,7 @@ public partial class gameSystem {
 	private int all_zoku_max_chk(gameSystem.GameLib app, int chr) {
 		int ret = 1;
 		int[] zoku_tbl = new int[]{896, 904, 912, 920};
-		for (int tbl_idx = 0; tbl_idx < 2; tbl_idx++) {
+		for (int tbl_idx = 0; tbl_idx < zoku_tbl.Length; tbl_idx++) {
 			if (app.scr_hensu[zoku_tbl[tbl_idx] + chr] < 98) {
 				ret = 0;
 				break;

@@ -375,7 +375,11 @@ public partial class gameSystem {
 							eve_zoom -= 3;
 						}
 					}
-					app.draw_chr_zoom = eve_zoom;
+					if (fall_idx != -1) {
+						app.draw_chr_zoom_fall[fall_idx] = eve_zoom;
+					} else {
+						app.draw_chr_zoom = eve_zoom;
+					}
 					shadow_flg = 1;
 				}
 			}

@@ -920,7 +920,7 @@ public partial class gameSystem {
 								}
 								dam_draw_req( app , (idx) , a , 1 , 14, wait+10 );
 							}
-							if( ( app.btl_chr_flg3[idx] & ( KEY_DIR_18 ) ) != 0 )
+							if( ( app.btl_chr_flg3[idx] & ( KEY_DIR_18 ) ) != 0 && flg != 24 )
 							{
 								a=damage_counter_stop( app , damage*(-2) , 0 )*(-1);
 								dam_draw_req( app , old_idx ,  a , 24 , time , wait );

@@ -258,7 +258,7 @@ public partial class gameSystem {
 						 app.btl_chr_sp_write[(int)app.req_dam_tbl[i][0]] = 0;
 						 }
 						}
-						else if(app.req_dam_tbl[i][2] != KEY_DIR_13 || app.req_dam_tbl[i][2] == KEY_DIR_14)
+						else if(app.req_dam_tbl[i][2] == KEY_DIR_13 || app.req_dam_tbl[i][2] == KEY_DIR_14)
 						{
 						app.btl_chr_bp_write[(int)app.req_dam_tbl[i][0]] = app.btl_chr_bp_write[(int)app.req_dam_tbl[i][0]] +app.req_dam_tbl_num[i];
 						 if (app.btl_chr_bp_write[(int)app.req_dam_tbl[i][0]] < 0)

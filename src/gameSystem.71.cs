@@ -54,7 +54,7 @@ public partial class gameSystem
                 for(j = app.btl_ply_max; j < app.btl_chr_max; j ++)
                 {
                   app.nor_atk_hit_flg[j] = false;
-                  if((app.btl_chr_area[app.btl_act_que_tbl[0]] - 4) % 4 == (app.btl_chr_area[j] - 4) % 4 &&
+                  if((app.btl_chr_area[app.btl_act_que_tbl[0]] - 4) % 3 == (app.btl_chr_area[j] - 4) % 3 &&
                       zen_tag_chk(app, j) != 0)
                   {
                     atk_hit_chk(app, idx, j, 1);

@@ -120,7 +120,7 @@ public partial class gameSystem{
                 bool mei_flg = false;
                 int waza_attr;
                 
-                waza_attr = -1;
+                waza_attr = 0;
                 use_zoku_set( app, kodou_no, 0);
                 for( _i = 0; _i < app.use_zoku_max; _i++){
                     waza_attr |= 1 << (app.use_zoku_tbl[_i] & KEY_DIR_17);

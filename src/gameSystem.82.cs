@@ -426,8 +426,8 @@ void pos_mov_efe_chk(int efe_idx, int tag, int[] epos)
                     else
                     {
                         epos[0] = ((int)(gameLibWork.btl_chr_pos_dat[tag, 0] * 100f));
-                        epos[1] = ((int)(gameLibWork.btl_chr_pos_dat[tag, 0] * 100f));
-                        epos[2] = ((int)(gameLibWork.btl_chr_pos_dat[tag, 0] * 100f));
+                        epos[1] = ((int)(gameLibWork.btl_chr_pos_dat[tag, 1] * 100f));
+                        epos[2] = ((int)(gameLibWork.btl_chr_pos_dat[tag, 2] * 100f));
                     }
                 }
                 else if (mov_efe_tbl[i][1] == 2)

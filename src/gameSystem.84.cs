@@ -485,7 +485,7 @@ public partial class gameSystem {
 		}
 		x += shared_data.sys_2d_ofs_x;
 		y += shared_data.sys_2d_ofs_y;
-		drawRect(x, y, w, h);
+		drawRect(x, y, w, h, this.req_col2);
 	}
 
 	short get_s_data_buff(byte[] buff, int pos)
@@ -875,11 +875,9 @@ public partial class gameSystem {
 		{
 			// mv_nexus_flg chooses a stretched fill over aspect-kept cropping.
 			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFill);
-			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFill);
 		}
 		else 
 		{
-			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.Fill);
 			Handheld.PlayFullScreenMovie(fname, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.Fill);
 		}
 	}

@@ -227,6 +227,8 @@ public partial class gameSystem{
 				mtl_tbl[k] = null;
 			}
 		}
+		mtl_dict.Clear();
+		mtl_idx = 0;
 	}
 
 	public void req_flush(int mode)

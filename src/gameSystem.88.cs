@@ -186,7 +186,7 @@ public partial class gameSystem {
 						for (i = 0; i < 3; i++) {
 							if ((key_flgp[i] != 0) && key_newidx[i] != -1 &&
 									(old_mv_x[key_newidx[i]] != -1 )) {
-								onTouchEventSub (key_newidx[i], old_mv_x[i], old_mv_y[i],
+								onTouchEventSub (key_newidx[i], old_mv_x[key_newidx[i]], old_mv_y[key_newidx[i]],
 												1);		// タッチ処理
 								touchCount--;
 							}
@@ -196,7 +196,7 @@ public partial class gameSystem {
 						// still down.
 						pointerIndex = key_newidx[k_pntID];
 						if ( (pointerIndex != -1) && (old_mv_x[pointerIndex] != -1) ) {
-							onTouchEventSub (pointerIndex, old_mv_x[k_pntID], old_mv_y[k_pntID],
+							onTouchEventSub (pointerIndex, old_mv_x[pointerIndex], old_mv_y[pointerIndex],
 												1);		// タッチ処理
 						}
 

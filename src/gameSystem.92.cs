@@ -209,7 +209,7 @@ public partial class gameSystem {
             sys_menu_csr_select = 2;
             if( i != 0 ){
                 sys_menu_csr_select_idx = key_code_btn = check_key_dim_tbl[ check_dim_key_csr_x ][ check_dim_key_csr_y ];
-                sys_key_chk( (int)sys_button_key[key_code_btn,0], (int)sys_button_key[key_code_btn,1], 1 );
+                if( key_code_btn != -1 ) sys_key_chk( (int)sys_button_key[key_code_btn,0], (int)sys_button_key[key_code_btn,1], 1 );
             }
             else{
                 long ban_trg = icade_joy_data_get( icade_btn_num );
@@ -226,7 +226,7 @@ public partial class gameSystem {
         else if( sys_menu_csr_select < 0 ){
             sys_key_flg = 0;
             sys_menu_csr_select = 0;
-            if( i != 0 ){
+            if( i != 0 && sys_menu_csr_select_idx != -1 ){
                 sys_key_chk( (int)sys_button_key[sys_menu_csr_select_idx,0], (int)sys_button_key[sys_menu_csr_select_idx,1], 2 );
             }
             sys_menu_csr_add_x = sys_menu_csr_add_y = 0;

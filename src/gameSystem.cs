@@ -880,7 +880,7 @@ public partial class gameSystem
 								this.j_drawString(app, str.Substring(i, 1), x + 2, y + app.fonty, num);
 								this.j_drawString(app, str.Substring(i, 1), x, y + app.fonty + 2, num);
 								this.__setColor(app, this.shared_data.now_col);
-								this.j_drawString(app, str, x, y + app.fonty, num);
+								this.j_drawString(app, str.Substring(i, 1), x, y + app.fonty, num);
 						}
 						else if ((type & 8) != 0) {
 								this._setColor(app.shadow_col);
@@ -933,7 +933,7 @@ public partial class gameSystem
 				int num7 = col2 >> 8 & 255;
 				int num8 = col2 & 255;
 				int num9 = 0;
-				while (y1 < num - num2) {
+				while (y1 <= num - num2) {
 						int num10 = num3 + (num6 - num3) * num9 / (sy - 1);
 						int num11 = num4 + (num7 - num4) * num9 / (sy - 1);
 						int num12 = num5 + (num8 - num5) * num9 / (sy - 1);

@@ -364,8 +364,8 @@ public partial class gameSystem
 				}
 				if(a==0) {
 					gchr_draw_chr(app, yy, x, y,(short)cnt,alpha,rgb_alpha, 0, 0);
-					chr_draw_scale_half_flg=0;
 				}
+				chr_draw_scale_half_flg=0;
 				app.trans_mode = 0;
 			}
 			// Extra passes redraw the same sprite with alpha scaled by gchr_blend_add_num percent;

@@ -595,7 +595,7 @@ public partial class gameSystem
 
         for (int i = plan_scroll; i < active_chr_cnt; i++)
         {
-            if (app.btl_chr_hp[i] > 0 && (app.btl_chr_stat[i] & title_loop) == 0 && i >= app.btl_ply_max)
+            if (app.btl_chr_hp[i] > 0 && (app.btl_chr_stat[i] & title_loop) == 0)
             {
                 num++;
             }

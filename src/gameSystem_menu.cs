@@ -743,6 +743,7 @@ public partial class gameSystem : MonoBehaviour {
 										shared_data.key_spr_not_draw = 0;
 									} else if (kind == 65) {
 										if (app.scr_hensu[800 + k] > 0) {
+											app.scr_hensu[800 + k] = 0;
 											app.cptDrw |= 2;
 											snd_req_sub(app, KEY_DIR_16, 1);
 											cnt = 1;

@@ -45,6 +45,16 @@ public class BootTests : GameTest
 		Assert.True(Play.RunUntil(host, 7, 1500));
 	}
 
+	// An achievement record left empty by an interrupted write starts over cleared.
+	[Fact]
+	public void EmptyAchievementRecordStillStarts()
+	{
+		Play.FirstRunToTitle(new Host(save));
+		File.WriteAllBytes(Path.Combine(save, "mem", "gc_save"), new byte[0]);
+		Host host = new Host(save);
+		Assert.True(Play.RunUntil(host, 7, 1500));
+	}
+
 	[Fact]
 	public void BrokenDataFileIsOfferedForDownloadAgain()
 	{
