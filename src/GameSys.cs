@@ -332,7 +332,8 @@ public class GameSys
 		}
 		else {
 			route_ret_x = -(best % w) * CEL;
-			route_ret_y = -(best / w) * CEL;
+			// In column 0 the sign can't show, so the end is given not negated.
+			route_ret_y = (best % w == 0 ? 1 : -1) * (best / w) * CEL;
 		}
 		route_last_x = route_ret_x < 0 ? -route_ret_x : route_ret_x;
 		route_last_y = route_ret_y < 0 ? -route_ret_y : route_ret_y;
@@ -404,10 +405,10 @@ public class GameSys
 
 	// A route from the player (px,py) to the tapped tile (tx,ty), all in pixels. chr_idx: a
 	// character to talk to (0-999), a warp (1000 on), a wall (9999) or -1. Returns the target to
-	// steer to: the goal, the end of the route negated when the goal is a wall, -1 when there is
-	// no route. With no target (-1) the pending route's goal is searched again, moved as the
-	// caller moved its points (map wrap), and given back not negated (the player's own tile when
-	// there is none).
+	// steer to: the goal, the end of the route negated when the goal is a wall (outside column 0),
+	// -1 when there is no route. With no target (-1) the pending route's goal is searched again,
+	// moved as the caller moved its points (map wrap), and given back not negated (the player's own
+	// tile when there is none).
 	public Pnt.Point2D next_map_posi_get(int px, int py, int tx, int ty, int chr_idx)
 	{
 		gameSystem gs = Glb.Wk.game_system;

@@ -90,6 +90,7 @@ public class ParticleScript2 : MonoBehaviour
 			if (anim != null && anim.clip != null) {
 				anim.Stop(anim.clip.name);
 				len = anim[anim.clip.name].length;
+				anim[anim.clip.name].speed = speed < 1 ? 1 : speed;
 			}
 			// Its sound: the model's own sources, else a clip of the same name.
 			AudioSource[] src = p.obj.GetComponentsInChildren<AudioSource>();

@@ -281,7 +281,7 @@ public partial class gameSystem {
 			// Per-tick growth of the top, bottom, left and right bands, so they close on the point
 			// (spd, bg). efe_draw divides the products by 4096.0f, so this shift and that divisor
 			// must change together.
-			app.efe_para_fix[0] = (bg << KEY_DIR_SC_UP) / time;
+			app.efe_para_fix[0] = ((bg + screen_ofy) << KEY_DIR_SC_UP) / time;
 			if (screen_ofy != 0)
 			{
 				app.efe_para_fix[1] = ((screen_height - (bg + screen_ofy)) << KEY_DIR_SC_UP) / time;
@@ -290,7 +290,7 @@ public partial class gameSystem {
 			{
 				app.efe_para_fix[1] = ((640 - bg) << KEY_DIR_SC_UP) / time;
 			}
-			app.efe_para_fix[2] = (spd << KEY_DIR_SC_UP) / time;
+			app.efe_para_fix[2] = ((spd + screen_ofx) << KEY_DIR_SC_UP) / time;
 			if (screen_ofx != 0)
 			{
 				app.efe_para_fix[3] = ((screen_width - (spd + screen_ofx)) << KEY_DIR_SC_UP) / time;
@@ -490,7 +490,7 @@ public partial class gameSystem {
 			k = (int)((app.efe_para_fix[3] * j) / 4096.0f);
 
 			_fillRect(xx, yy, r, (int)((app.efe_para_fix[0] * j) / 4096.0f));
-			_fillRect(xx, h - i, r, i);
+			_fillRect(xx, yy + h - i, r, i);
 			_fillRect(xx, yy, (int)((app.efe_para_fix[2] * j) / 4096.0f), h);
 			_fillRect(xx + (r - k), yy, k, h);
 			break;

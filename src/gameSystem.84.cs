@@ -599,6 +599,10 @@ public partial class gameSystem {
 			{
 				if (c1 < 0xA0 || c1 >= 0xE0)
 				{
+					if (start + i + 1 >= buff.Length)
+					{
+						break;
+					}
 					c2 = (byte)buff[start + i + 1];
 					i++;
 					adr = c1 << 8 | c2;

@@ -859,7 +859,7 @@ public partial class gameSystem {
 		if((app.joyTrg & key_idx_flg_tbl[KEY_DIR_2]) != 0){
 			sel = 1;
 		}else if((app.joyTrg & key_idx_flg_tbl[KEY_DIR_1]) != 0){
-			sel = app.stan_skill_idx;
+			sel = 0;
 		}else if((app.joyTrg & _KEY_DIR_SELECT) != 0){
 			sel = app.stan_skill_idx;
 		}else if((app.joyCnt & DEF_KEY_MOVE) != 0){

@@ -30,6 +30,7 @@ namespace UnityEngine
 		public float time;
 		public WrapMode wrapMode;
 		public int layer;
+		public float speed = 1f;
 
 		internal AnimationState(AnimationClip clip)
 		{
@@ -136,7 +137,7 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in states) {
 				if (!s.enabled) continue;
-				s.time += dt;
+				s.time += dt * s.speed;
 				bool once = s.wrapMode == WrapMode.Default || s.wrapMode == WrapMode.Once;
 				if (once && s.time >= s.length) Halt(s);
 			}
