@@ -78,6 +78,9 @@ public class ParticleScript2 : MonoBehaviour
 		float len = 0f;
 		GameObject res = Resources.Load(p.res, typeof(GameObject)) as GameObject;
 
+		if (speed < 1) {
+			speed = 1;
+		}
 		if (res != null) {
 			p.obj = (GameObject)Object.Instantiate(res, p.pos, rot);
 			p.obj.transform.localScale = scale;
@@ -90,7 +93,7 @@ public class ParticleScript2 : MonoBehaviour
 			if (anim != null && anim.clip != null) {
 				anim.Stop(anim.clip.name);
 				len = anim[anim.clip.name].length;
-				anim[anim.clip.name].speed = speed < 1 ? 1 : speed;
+				anim[anim.clip.name].speed = speed;
 			}
 			// Its sound: the model's own sources, else a clip of the same name.
 			AudioSource[] src = p.obj.GetComponentsInChildren<AudioSource>();
@@ -107,9 +110,6 @@ public class ParticleScript2 : MonoBehaviour
 				src[i].volume = seVol;
 				src[i].Stop();
 			}
-		}
-		if (speed < 1) {
-			speed = 1;
 		}
 		p.start_time = Time.time + delay;
 		p.end_time = p.start_time + len / speed;
